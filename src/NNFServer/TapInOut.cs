@@ -164,15 +164,15 @@ namespace NNFServer
             MS_OE_RESPONSE_TR order_cxl_con_Tr = (MS_OE_RESPONSE_TR)DataPacket.RawDeserialize(buffer, typeof(MS_OE_RESPONSE_TR));
             switch (holder.HolderOrder[Logic.Instance.DoubleEndianChange(order_cxl_con_Tr.OrderNumber)].GetType())
             {
-                case OrderType.BOARD_LOT_IN:
+                case Structure.OrderType.BOARD_LOT_IN:
                     Structure.Order order1;
                     holder.HolderOrder.TryRemove(Logic.Instance.DoubleEndianChange(order_cxl_con_Tr.OrderNumber), out order1);
                     break;
-                case OrderType.ORDER_CONFIRMATION_TR:
+                case Structure.OrderType.ORDER_CONFIRMATION_TR:
                     Structure.Order order2;
                     holder.HolderOrder.TryRemove(Logic.Instance.DoubleEndianChange(order_cxl_con_Tr.OrderNumber), out order2);
                     break;
-                case OrderType.SP_ORDER_CONFIRMATION:
+                case Structure.OrderType.SP_ORDER_CONFIRMATION:
                     Structure.Order order3;
                     holder.HolderOrder.TryRemove(Logic.Instance.DoubleEndianChange(order_cxl_con_Tr.OrderNumber), out order3);
                     break;
@@ -198,11 +198,11 @@ namespace NNFServer
             }
             switch (orderType)
             {
-                case OrderType.BOARD_LOT_IN:
+                case Structure.OrderType.BOARD_LOT_IN:
                     Structure.Order order;
                     holder.HolderOrder.TryRemove(Logic.Instance.DoubleEndianChange(trade_confirm_tr.ResponseOrderNumber), out order);
                     break;
-                case OrderType.ORDER_CONFIRMATION_TR:
+                case Structure.OrderType.ORDER_CONFIRMATION_TR:
 
                     Holder.holderOrderNNf.TryGetValue(respOrderTrans, out nnf);
                     if (((((nnf % 1000)) == 100)))
@@ -223,7 +223,7 @@ namespace NNFServer
                     }
 
                     break;
-                case OrderType.SP_ORDER_CONFIRMATION:
+                case Structure.OrderType.SP_ORDER_CONFIRMATION:
 
                     Holder.holderOrderNNf.TryGetValue(respOrderTrans, out nnf);
                     if (((((nnf % 1000)) == 100)))
