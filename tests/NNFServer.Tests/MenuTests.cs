@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace NNFServer.Tests
+{
+    public class MenuTests
+    {
+        [Fact]
+        public void ParseCommandKnowsEveryMenuWordAndNothingElse()
+        {
+            var util = new OsUtil();
+            var words = new Dictionary<string, OsUtil.OsCmd>
+            {
+                { "connect", OsUtil.OsCmd.OS_CONNECT }, { "disconnect", OsUtil.OsCmd.OS_DISCONNECT },
+                { "signin", OsUtil.OsCmd.OS_SIGNIN }, { "data", OsUtil.OsCmd.OS_DATA },
+                { "clogout", OsUtil.OsCmd.OS_CLOGOUT }, { "status", OsUtil.OsCmd.OS_STATUS },
+                { "queue", OsUtil.OsCmd.OS_QUEUE }, { "thread", OsUtil.OsCmd.OS_THREAD },
+                { "static", OsUtil.OsCmd.OS_STATIC }, { "recovery", OsUtil.OsCmd.OS_RECOVERY },
+                { "cancel", OsUtil.OsCmd.OS_CANCEL_ALL }, { "help", OsUtil.OsCmd.OS_HELP },
+                { " EXIT ", OsUtil.OsCmd.OS_EXIT }, { "connects", OsUtil.OsCmd.OS_UNDEFINED },
+                { "", OsUtil.OsCmd.OS_UNDEFINED }
+            };
+            foreach (var word in words)
+            {
+                Assert.Equal(word.Value, util.ParseCommand(word.Key));
+            }
+            Assert.Equal(OsUtil.OsCmd.OS_UNDEFINED, util.ParseCommand(null));
+            Assert.Equal(new List<string> { "127.0.0.1", "10263" }, OsUtil.ParseParams("connect 127.0.0.1  10263"));
+            Assert.Single(OsUtil.ParseParams("connect 127.0.0.1"));
+        }
+
+        [Fact]
+        public void MenuRefusesAClientIdThatIsNoNumberAndExits()
+        {
+            var output = new StringWriter();
+            var stdout = Console.Out;
+            Console.SetIn(new StringReader("clogout\nabc\nqueue\nexit\n"));
+            Console.SetOut(output);
+            try
+            {
+                new TapHandler().LogInAsyc();
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+            }
+            var text = output.ToString();
+            Assert.Contains("Client ID Not Valid", text);
+            Assert.Contains("Sever LogOff SuccessFully", text);
+        }
+    }
+}
