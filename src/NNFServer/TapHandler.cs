@@ -69,6 +69,8 @@ namespace NNFServer
                         if (_clientconnected)
                         {
                             TapInOut.Instance.SIGN_OFF_REQUEST_IN();
+                            // Lets the sender send the sign-off before the link closes.
+                            Thread.Sleep(1000);
                             _clientconnected = false;
                             OsClient.Instance.DisConnect();
                         }

@@ -753,7 +753,7 @@ namespace NNFServer
                 header_obj = GetHeader(1775, "", Marshal.SizeOf(typeof(EXCH_PORFOLIO_REQ))),
                 LastUpdateDtTime = IPAddress.NetworkToHostOrder(lastUpdateDateTime)
             };
-            Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(exchPortIn));
+            Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(GetStrPacketFormate(Marshal.SizeOf(exchPortIn))).Concat(DataPacket.RawSerialize(exchPortIn)).ToArray());
         }
         public void UPDATE_LOCALDB_IN()
         {
@@ -783,7 +783,7 @@ namespace NNFServer
             locDBIn.st_pl_obj.Auction = IPAddress.NetworkToHostOrder((short)0);
             locDBIn.st_pl_obj.Oddlot = IPAddress.NetworkToHostOrder((short)0);
             locDBIn.st_pl_obj.Spot = IPAddress.NetworkToHostOrder((short)0);
-            Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(locDBIn));
+            Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(GetStrPacketFormate(Marshal.SizeOf(locDBIn))).Concat(DataPacket.RawSerialize(locDBIn)).ToArray());
         }
         public void DOWNLOAD_REQUEST()
         {
@@ -799,7 +799,7 @@ namespace NNFServer
             REQ_DOWNLOAD.header_obj.TimeStamp2 = Encoding.ASCII.GetBytes("0".ToUpper().PadRight(8));
             REQ_DOWNLOAD.header_obj.MessageLength = IPAddress.NetworkToHostOrder(Convert.ToInt16(Marshal.SizeOf(REQ_DOWNLOAD)));
 
-            Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(REQ_DOWNLOAD));
+            Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(GetStrPacketFormate(Marshal.SizeOf(REQ_DOWNLOAD))).Concat(DataPacket.RawSerialize(REQ_DOWNLOAD)).ToArray());
         }
         // ******************************* Order Entry************8
         public void BOARD_LOT_IN(C_LotIN objR)
@@ -872,7 +872,7 @@ namespace NNFServer
 
 
 
-            Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(BOARD_LOT_IN));
+            Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(GetStrPacketFormate(Marshal.SizeOf(BOARD_LOT_IN))).Concat(DataPacket.RawSerialize(BOARD_LOT_IN)).ToArray());
         }
 
 
@@ -1114,7 +1114,7 @@ namespace NNFServer
                 OpenClose1 = Convert.ToByte(objR.Open_Close),
                 PriceDiff = IPAddress.NetworkToHostOrder(objR.PriceDiff),
             };
-            Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(TWOLG_BOARD_LOT_IN));
+            Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(GetStrPacketFormate(Marshal.SizeOf(TWOLG_BOARD_LOT_IN))).Concat(DataPacket.RawSerialize(TWOLG_BOARD_LOT_IN)).ToArray());
         }
 
         public void THRL_BOARD_LOT_IN(C_Spread_lot_In objR)
@@ -1221,7 +1221,7 @@ namespace NNFServer
             THROEG_BOARD_LOT_IN.leg3.OpenClose2 = Convert.ToByte(objR.obj_leg3.OpenClose2);
             THROEG_BOARD_LOT_IN.leg3.objadd.Reserved1 = Convert.ToByte(objR.obj_leg3.res);
 
-            Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(THROEG_BOARD_LOT_IN));
+            Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(GetStrPacketFormate(Marshal.SizeOf(THROEG_BOARD_LOT_IN))).Concat(DataPacket.RawSerialize(THROEG_BOARD_LOT_IN)).ToArray());
         }
         //***********************  Order Modification*******************
         public void PRICE_MOD_IN(double orderNo)
@@ -1421,7 +1421,7 @@ namespace NNFServer
                 };
                 track.AccountNumber = Encoding.ASCII.GetBytes("".ToUpper().PadRight(10));
                 track.Settlor = Encoding.ASCII.GetBytes("".ToUpper().PadRight(12));
-                Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(track));
+                Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(GetStrPacketFormate(Marshal.SizeOf(track))).Concat(DataPacket.RawSerialize(track)).ToArray());
             }
         }
 
@@ -1486,7 +1486,7 @@ namespace NNFServer
                 track.header_obj.TransactionCode = IPAddress.NetworkToHostOrder((Int16)((int)OsCore.TransactionCode.ORDER_CANCEL_IN));
                 track.Modified_CancelledBy = Convert.ToByte('T');
 
-                Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(track));
+                Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(GetStrPacketFormate(Marshal.SizeOf(track))).Concat(DataPacket.RawSerialize(track)).ToArray());
             }
         }
         public void KILL_SWITCH_IN()
@@ -1921,6 +1921,9 @@ namespace NNFServer
                     break;
                 case (int)DownloadType.PARTIAL_SYSTEM_INFORMATION:
                     PARTIAL_SYSTEM_INFORMATION(buffer);
+                    break;
+                case (int)DownloadType.UPDATE_LOCALDB_HEADER:
+                    UPDATE_LOCALDB_HEADER(buffer);
                     break;
                 case (int)DownloadType.UPDATE_LOCALDB:
                     UPDATE_LOCALDB(buffer);

@@ -525,6 +525,31 @@ namespace Structure
     {
         public Message_Header header_obj;
         public double ResponseOrderNumber;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 5)]
+        public byte[] BrokerId;
+        public byte Reserved;
+        public int TraderNumber;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 10)]
+        public byte[] AccountNumber;
+        public short BuySellIndicator;
+        public int OriginalVolume;
+        public int DisclosedVolume;
+        public int RemainingVolume;
+        public int DisclosedVolumeRemaining;
+        public int Price;
+        public ST_ORDER_FLAGS st_ord_flg_obj;
+        public int GoodTillDate;
+        public int FillNumber;
+        public int FillQuantity;
+        public int FillPrice;
+        public int VolumeFilledToday;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
+        public byte[] ActivityType;
+        public int ActivityTime;
+        public double CounterTraderOrderNumber;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 5)]
+        public byte[] CounterBrokerId;
+        public int Token;
     }
 
     /// <summary>
@@ -550,6 +575,21 @@ namespace Structure
         public int OriginalVolume;
         public int DisclosedVolume;
         public int RemainingVolume;
+        public int DisclosedVolumeRemaining;
+        public int Price;
+        public ST_ORDER_FLAGS st_ord_flg_obj;
+        public int GoodTillDate;
+        public int FillNumber;
+        public int FillQuantity;
+        public int FillPrice;
+        public int VolumeFilledToday;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
+        public byte[] ActivityType;
+        public int ActivityTime;
+        public double CounterTraderOrderNumber;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 5)]
+        public byte[] CounterBrokerId;
+        public int Token;
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
