@@ -63,8 +63,21 @@ namespace NNFServer
 			}
 		}
 
+		/// <summary>
+		/// Sends an exchange reply in the regular order layout (MS_OE_REQUEST, NNF field at 224) on
+		/// to its client by the NNF field rule; replies in the other layouts are sent on where
+		/// they are handled.
+		/// </summary>
 		public void OrderResponce(byte[] data)
 		{
+			if (data.Length != System.Runtime.InteropServices.Marshal.SizeOf(typeof(MS_OE_REQUEST)))
+				return;
+			long nnf = (long)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(data, 224));
+			if (nnf % 1000 == 100)
+				nnf = nnf - 100;
+			else
+				StrategyHandler.Instance.PushToStrategy(MessageType.CONFIRMATION_OUT, nnf, data);
+			PushServerPacket(MessageType.CONFIRMATION_OUT, nnf, data);
 		}
 
 		public void PushServerPacket2(MessageType conversationenum, long CID, byte[] data)

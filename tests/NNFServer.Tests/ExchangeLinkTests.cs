@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
 using NNanomsg.Protocols;
@@ -18,36 +17,17 @@ namespace NNFServer.Tests
         [Fact]
         public void SignInIsRefusedOnAWrongPasswordAndTakenOnTheRightOne()
         {
-            var wrong = new TapServer.Exchange(10264, Global.Instance.UserId, "Other@12");
-            var right = new TapServer.Exchange(10265, Global.Instance.UserId, Global.Instance.TapPassword);
-            wrong.Start();
-            right.Start();
-            var port = Global.Instance.TapPort;
-            try
-            {
-                Global.Instance.TapPort = "10264";
-                Console.SetIn(new StringReader("N\nN\n"));
-                Assert.False(OsClient.Instance.SignIn());
-
-                Global.Instance.TapPort = "10265";
-                Console.SetIn(new StringReader("N\n"));
-                Assert.True(OsClient.Instance.SignIn());
-                var info = (MS_SYSTEM_INFO_DATA)Holder.HolderDownload[Enums.SessionData.SystemInfo];
-                Assert.Equal('Y', (char)info.UpdatePortfolio);
-            }
-            finally
-            {
-                Global.Instance.TapPort = port;
-                OsClient.Instance.DisConnect();
-                wrong.Stop();
-                right.Stop();
-            }
+            Assert.True(Session.Refused);
+            Assert.True(Session.SignedIn);
+            var info = (MS_SYSTEM_INFO_DATA)Holder.HolderDownload[Enums.SessionData.SystemInfo];
+            Assert.Equal('Y', (char)info.UpdatePortfolio);
         }
 
         [Fact]
         public void ConfirmationGoesToTheManualClientOrToTheStrategyByNnfField()
         {
             Assert.NotNull(StrategyHandler.Instance);
+            Assert.NotNull(ClientHandler.Instance);
             var clients = Bus.Subscriber("tcp://127.0.0.1:" + Global.Instance.ClientConPubPort, BitConverter.GetBytes((short)MessageType.CONFIRMATION_OUT));
             var strategies = Bus.Subscriber(Global.Instance.InProcAddress, BitConverter.GetBytes(Convert.ToInt64((short)MessageType.CONFIRMATION_OUT + "123456000")));
             try
