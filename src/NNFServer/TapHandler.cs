@@ -146,6 +146,8 @@ namespace NNFServer
                         short osInputFromUserIn = -1;
                         short.TryParse(osInputFromUserNos, out osInputFromUserIn);
                         Global.StartData(osInputFromUserIn);
+                        new Data.Sigleton.DataServer().StartDataServer(osInputFromUserIn);
+                        new UDP_Reciever(Data.Sigleton.DataServer.ReadSetting("BCAST")).UDPReciever();
                        
                         break;
                     case OsUtil.OsCmd.OS_CLOGOUT:
@@ -198,11 +200,12 @@ namespace NNFServer
                         Console.WriteLine(" Enter  StreamNumber , StartSequence, endSequence ");                
                         // The three values are read on the task thread, one per line, in this
                         // order: stream (short), start sequence (int), end sequence (int). A null
-                        // line converts to 0, and non-numeric text throws inside the task.
-                        Task.Factory.StartNew(() => 
+                        // line converts to 0, and non-numeric text throws inside the task. The
+                        // menu waits for the task, so it reads none of the three.
+                        Task.WaitAny(Task.Factory.StartNew(() => 
                         {
                             new Data.Sigleton.RecoveryClass().RecoverData(Convert.ToInt16(Console.ReadLine()), Convert.ToInt32(Console.ReadLine()), Convert.ToInt32(Console.ReadLine()));
-                        });
+                        }));
                         Console.WriteLine("=============");
                         break;
 

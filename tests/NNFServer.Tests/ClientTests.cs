@@ -110,6 +110,17 @@ namespace NNFServer.Tests
             return Confirmation(body);
         }
 
+        /// <summary>
+        /// An entry's order number once the program holds the order: the client hears of it
+        /// just before the program records it, as a person would not notice.
+        /// </summary>
+        private double Entered(long clientId, short code)
+        {
+            var orderNo = Confirmed(clientId, code).Item2;
+            Assert.True(SpinWait.SpinUntil(() => holder.HolderOrder.ContainsKey(orderNo), 2000));
+            return orderNo;
+        }
+
         [Fact]
         public void ClientsLogInOfBothTypesAndLogOutByRequestAndFromTheMenu()
         {
@@ -163,14 +174,14 @@ namespace NNFServer.Tests
             try
             {
                 Request(MessageType.order, 555555100, Lot(2000, 555555100, 35001, 1, 100, 2000));
-                var regular = Confirmed(555555100, 2073).Item2;
+                var regular = Entered(555555100, 2073);
                 Request(MessageType.order, 555555100, Lot(2040, 555555100, 35001, 1, 100, 1900, regular));
                 Confirmed(555555100, 2074);
                 Request(MessageType.order, 555555100, Lot(2070, 555555100, 35001, 1, 100, 1900, regular));
                 Confirmed(555555100, 2075);
 
                 Request(MessageType.order, 555555100, Lot(20000, 555555100, 35002, 1, 50, 1500));
-                var resting = Confirmed(555555100, 20073).Item2;
+                var resting = Entered(555555100, 20073);
                 Request(MessageType.order, 555555100, Lot(20040, 555555100, 35002, 1, 50, 1600, resting));
                 Confirmed(555555100, 20074);
                 Request(MessageType.order, 666666100, Lot(20000, 666666100, 35002, 2, 30, 1550));
@@ -181,7 +192,7 @@ namespace NNFServer.Tests
                 Confirmed(555555100, 20075);
 
                 Request(MessageType.order, 555555100, Spread(2100, 555555100));
-                var spread = Confirmed(555555100, 2124).Item2;
+                var spread = Entered(555555100, 2124);
                 Request(MessageType.order, 555555100, Spread(2118, 555555100, spread));
                 Confirmed(555555100, 2136);
                 Request(MessageType.order, 555555100, Spread(2106, 555555100, spread));

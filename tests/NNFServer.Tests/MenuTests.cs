@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using Xunit;
 
@@ -33,24 +34,29 @@ namespace NNFServer.Tests
             Assert.Single(OsUtil.ParseParams("connect 127.0.0.1"));
         }
 
+        /// <summary>
+        /// The program itself, in a process of its own, as the operator starts it.
+        /// </summary>
         [Fact]
         public void MenuRefusesAClientIdThatIsNoNumberAndExits()
         {
-            var output = new StringWriter();
-            var stdout = Console.Out;
-            Console.SetIn(new StringReader("clogout\nabc\nqueue\nexit\n"));
-            Console.SetOut(output);
-            try
+            var start = new ProcessStartInfo("mono", "NNFServer.exe")
             {
-                new TapHandler().LogInAsyc();
-            }
-            finally
+                WorkingDirectory = Path.GetDirectoryName(typeof(TapHandler).Assembly.Location),
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            };
+            using (var program = Process.Start(start))
             {
-                Console.SetOut(stdout);
+                program.StandardInput.Write("clogout\nabc\nqueue\nexit\n");
+                program.StandardInput.Close();
+                var text = program.StandardOutput.ReadToEnd();
+                Assert.True(program.WaitForExit(30000));
+                Assert.Contains("Contract file loaded successfully", text);
+                Assert.Contains("Client ID Not Valid", text);
+                Assert.Contains("Sever LogOff SuccessFully", text);
             }
-            var text = output.ToString();
-            Assert.Contains("Client ID Not Valid", text);
-            Assert.Contains("Sever LogOff SuccessFully", text);
         }
     }
 }

@@ -21,6 +21,9 @@ namespace NNFServer.Tests
             Global.Instance.TapPort = "10264";
             Console.SetIn(new StringReader("N\nN\n"));
             Refused = !OsClient.Instance.SignIn();
+            // Stops the refused link's sender, whose loop would spin on a pool thread for good.
+            OsClient.Instance.Dispose();
+            System.Threading.Thread.Sleep(100);
             Global.Instance.TapPort = port;
             wrong.Stop();
 

@@ -179,8 +179,8 @@ namespace Data.Sigleton
                     while (!Hash_table.Hash_Table.cts.IsCancellationRequested)
                     {
                         // SeqUpdate starts at -1, so this jump happens only after a producer has
-                        // reported a gap beyond g_seqNo + 1.
-                        if (g_seqNo + 1 < Hash_table.Hash_Table.SeqUpdate[sID])
+                        // reported a gap past the sequence this consumer waits for.
+                        if (g_seqNo < Hash_table.Hash_Table.SeqUpdate[sID])
                         {
                             g_seqNo = Hash_table.Hash_Table.SeqUpdate[sID];
                             Console.WriteLine("Consumer {0} started with updated Seq {1} StreamNo {2}", Index, g_seqNo, sID);
