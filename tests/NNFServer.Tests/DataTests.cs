@@ -78,7 +78,7 @@ namespace NNFServer.Tests
             };
             try
             {
-                Assert.Equal(1, Hash_Table.dataItems.Count);
+                Assert.Single(Hash_Table.dataItems);
                 feed.Send("N 41002 1 B 100 10");
                 Prices(next(41002), 100, 0, 0);
                 feed.Send("N 41002 2 S 110 5");
