@@ -267,6 +267,9 @@ namespace NNFServer.Tests
                 foreach (var type in new[] { STGTYPE.AUTO_CLIENT, STGTYPE.AUTO_IOC })
                 {
                     LogIn(999999100, type);
+                    // The library joins the strategy bus on a thread of its own; a message sent
+                    // before it has joined is not delivered to it.
+                    Thread.Sleep(500);
                     GC.Collect();
                     GC.WaitForPendingFinalizers();
                     var order = new MS_OE_REQUEST_TR

@@ -70,10 +70,22 @@ namespace NNFServer.Tests
             udp.UDPReciever();
             var prices = Bus.Subscriber(bcast, new byte[0]);
             var feed = new FeedServer.Feed(DataServer.ReadSetting("1"), Convert.ToInt32(DataServer.ReadSetting("PORT1")), 1, 10791) { Skip = 3 };
+            // Prices in order of arrival by token; the gap's marker and the next price may come
+            // in either order.
+            var passed = new System.Collections.Generic.List<byte[]>();
             Func<int, FinalPrice> next = token =>
             {
-                var message = Bus.Next(prices, m => BitConverter.ToInt32(m, 0) == token, 10000);
-                Assert.True(message != null, "no price of " + token);
+                var message = passed.FirstOrDefault(m => BitConverter.ToInt32(m, 0) == token);
+                while (message == null)
+                {
+                    var arrived = Bus.Next(prices, m => true, 20000);
+                    Assert.True(arrived != null, "no price of " + token);
+                    if (BitConverter.ToInt32(arrived, 0) == token)
+                        message = arrived;
+                    else
+                        passed.Add(arrived);
+                }
+                passed.Remove(message);
                 return (FinalPrice)DataPacket.RawDeserialize(message.Skip(4).ToArray(), typeof(FinalPrice));
             };
             try
