@@ -65,14 +65,15 @@ namespace NNFServer
 
 		/// <summary>
 		/// Sends an exchange reply in the regular order layout (MS_OE_REQUEST, NNF field at 224) on
-		/// to its client by the NNF field rule; replies in the other layouts are sent on where
-		/// they are handled.
+		/// to its client by the NNF field rule, and records the field under the order number for
+		/// the order's trades; replies in the other layouts are sent on where they are handled.
 		/// </summary>
 		public void OrderResponce(byte[] data)
 		{
 			if (data.Length != System.Runtime.InteropServices.Marshal.SizeOf(typeof(MS_OE_REQUEST)))
 				return;
 			long nnf = (long)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(data, 224));
+			Holder.holderOrderNNf[Logic.Instance.DoubleEndianChange(((MS_OE_REQUEST)DataPacket.RawDeserialize(data, typeof(MS_OE_REQUEST))).OrderNumber)] = nnf;
 			if (nnf % 1000 == 100)
 				nnf = nnf - 100;
 			else

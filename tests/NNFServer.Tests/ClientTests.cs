@@ -177,6 +177,10 @@ namespace NNFServer.Tests
                 var regular = Entered(555555100, 2073);
                 Request(MessageType.order, 555555100, Lot(2040, 555555100, 35001, 1, 100, 1900, regular));
                 Confirmed(555555100, 2074);
+                Request(MessageType.order, 666666100, Lot(2000, 666666100, 35001, 2, 40, 1850));
+                Confirmed(666666100, 2073);
+                Assert.NotNull(Reply(MessageType.CONFIRMATION_OUT, 555555100, b => Confirmation(b).Item1 == 2222));
+                Assert.NotNull(Reply(MessageType.CONFIRMATION_OUT, 666666100, b => Confirmation(b).Item1 == 2222));
                 Request(MessageType.order, 555555100, Lot(2070, 555555100, 35001, 1, 100, 1900, regular));
                 Confirmed(555555100, 2075);
 
