@@ -31,6 +31,7 @@ namespace NNFServer
 			catch (Exception ex)
 			{
 				Console.WriteLine("Exception Raise in ClientHandler: " + ex.StackTrace);
+				throw;
 			}
 
 			_ctsCancellationTokenSource = new CancellationTokenSource();
@@ -276,7 +277,7 @@ namespace NNFServer
                 cqueue.TryDequeue(out value);
                 while (value.key != 0)
                 {
-                    LogOutClient(value.key , LogInStatus.changepassword);
+                    LogOutClient(value.key , LogInStatus.LogOut);
                     Console.WriteLine("Client LogOut as:{0}, LatHB: {1}, logOutTime: {2} ", value.key, value.Value.lastHB, DateTime.Now);
                     cqueue.TryDequeue(out value);
                 }
@@ -316,7 +317,9 @@ namespace NNFServer
             else
             {
                 Console.WriteLine("New Client LogIn Request as: " + lIn.ClintId + ", TransectionCode: " + lIn.TransectionCode + "lIn.StgType" + lIn.StgType);
-                lIn.Status = 201;
+                // The request carries no credential: an id with a live session is refused, so no
+                // other client can take that session over.
+                lIn.Status = (short)(Holder.holderClient.ContainsKey(lIn.ClintId) ? LogInStatus.AlreadyLogIn : LogInStatus.Login);
                 if (lIn.Status == (int)LogInStatus.Login)
                 {
                     int a;
@@ -371,7 +374,8 @@ namespace NNFServer
 			{
 				value.Value.logInstatus = false;
 				StrategyRunUp oStg;
-				Holder.holderClient.TryRemove(value.key, out oStg);
+				// The heartbeat timer and a logout request may log the same client out together.
+				if (!Holder.holderClient.TryRemove(value.key, out oStg)) { cqueue.TryDequeue(out value); continue; }
 				if (oStg.stgtype == STGTYPE.AUTO_CLIENT)
 				{
 					((AutoClient)oStg._objStg).Dispose();
@@ -494,6 +498,7 @@ namespace NNFServer
 		public void Dispose()
 		{
 			_ctsCancellationTokenSource.Cancel();
+            Heartbeat.Dispose();
             if (sockClientPub != null)
             {
                 sockClientPub.Dispose();

@@ -133,7 +133,7 @@ namespace NNFServer
         }
 
         /// <summary>
-        /// Returns "Not Found" for a missing key and null if reading the configuration throws.
+        /// Returns "Not Found" for a missing key; a configuration that cannot be read stops the program.
         /// </summary>
         public string ReadSetting(string key)
         {
@@ -146,6 +146,7 @@ namespace NNFServer
             catch (Exception)
             {
                 Console.WriteLine("Error reading app settings");
+                throw;
             }
             return result;
         }

@@ -21,6 +21,7 @@ namespace NNFServer
             catch (Exception _obj)
             {
                 Console.WriteLine("Exception Raise in StrategyHandler: " + _obj.StackTrace);
+                throw;
             }
         }
 
@@ -34,8 +35,7 @@ namespace NNFServer
 
         public void PushToStrategy(MessageType _conversationenum, long CID, byte[] data)
         {
-            object _async = new object();
-            lock (_async)
+            lock (this)
             {
                 // The topic is the message type's digits followed by the client id as one decimal
                 // number, packed into 8 bytes; e.g. type 5 and id 42 give 542. A long

@@ -48,7 +48,8 @@ namespace Structure
         LogOut = 202,
         UsrNtExist = 203,
         changepassword = 204,
-        Process_Shutdown = 205
+        Process_Shutdown = 205,
+        AlreadyLogIn = 206
     }
 
     /// <summary>

@@ -128,6 +128,9 @@ namespace NNFServer.Tests
             Assert.Equal((short)LogInStatus.Login, LogIn(111111100, STGTYPE.AUTO_CLIENT).Status);
             Assert.Equal("S111111100", Encoding.ASCII.GetString(Reply(MessageType.LoginAdmin, admin)));
             Assert.IsType<AutoClient>(Holder.holderClient[111111100]._objStg);
+            // A second login under a live session's id is refused and leaves that session alone.
+            Assert.Equal((short)LogInStatus.AlreadyLogIn, LogIn(111111100, STGTYPE.AUTO_IOC).Status);
+            Assert.IsType<AutoClient>(Holder.holderClient[111111100]._objStg);
             Assert.Equal((short)LogInStatus.Login, LogIn(222222100, STGTYPE.AUTO_IOC).Status);
             Assert.IsType<AutoIOC>(Holder.holderClient[222222100]._objStg);
 
@@ -157,6 +160,7 @@ namespace NNFServer.Tests
                 }
                 Assert.NotNull(Reply(MessageType.hrtbitserver, 0, null, 6000));
                 Assert.False(Holder.holderClient.ContainsKey(444444100));
+                Assert.Equal((short)LogInStatus.LogOut, ((C_SignIn)DataPacket.RawDeserialize(Reply(MessageType.logres, 444444100), typeof(C_SignIn))).Status);
                 Assert.True(Holder.holderClient.ContainsKey(333333100));
             }
             finally

@@ -40,9 +40,15 @@ namespace NNFServer.Tests
         [Fact]
         public void MenuRefusesAClientIdThatIsNoNumberAndExits()
         {
+            // A copy with client ports of its own: this process may hold the configured ones.
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "nnfserver-menu")).FullName;
+            foreach (var file in Directory.GetFiles(Path.GetDirectoryName(typeof(TapHandler).Assembly.Location)))
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)), true);
+            var config = Path.Combine(folder, "NNFServer.exe.config");
+            File.WriteAllText(config, File.ReadAllText(config).Replace("\"" + Global.Instance.ClientConPubPort + "\"", "\"5586\"").Replace("\"" + Global.Instance.ClientConSubPort + "\"", "\"5585\""));
             var start = new ProcessStartInfo("mono", "NNFServer.exe")
             {
-                WorkingDirectory = Path.GetDirectoryName(typeof(TapHandler).Assembly.Location),
+                WorkingDirectory = folder,
                 UseShellExecute = false,
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true
