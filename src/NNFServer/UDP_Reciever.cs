@@ -93,14 +93,18 @@ namespace NNFServer
         {
             set
             {
-                if (!_iSubscribe.Contains(value))
+                // The receive task reads the list while callers change it.
+                lock (_iSubscribe)
                 {
-                    _iSubscribe.Add(value);
-                    if (subscriber != null)
+                    if (!_iSubscribe.Contains(value))
                     {
-                        // The socket filters on a prefix, so the token's four native-order bytes
-                        // must match the first four bytes of each broadcast.
-                        subscriber.Subscribe(BitConverter.GetBytes(value));
+                        _iSubscribe.Add(value);
+                        if (subscriber != null)
+                        {
+                            // The socket filters on a prefix, so the token's four native-order bytes
+                            // must match the first four bytes of each broadcast.
+                            subscriber.Subscribe(BitConverter.GetBytes(value));
+                        }
                     }
                 }
             }
@@ -113,12 +117,15 @@ namespace NNFServer
         {
             set
             {
-                if (_iSubscribe.Contains(value))
+                lock (_iSubscribe)
                 {
-                    _iSubscribe.Remove(value);
-                    if (subscriber != null)
+                    if (_iSubscribe.Contains(value))
                     {
-                        subscriber.Unsubscribe(BitConverter.GetBytes(value));
+                        _iSubscribe.Remove(value);
+                        if (subscriber != null)
+                        {
+                            subscriber.Unsubscribe(BitConverter.GetBytes(value));
+                        }
                     }
                 }
             }
@@ -134,9 +141,10 @@ namespace NNFServer
             Console.WriteLine(" Nano Recever Start ");
             Task.Factory.StartNew(() =>
             {
-                try
+                while (!cts.IsCancellationRequested)
                 {
-                    while (!cts.IsCancellationRequested)
+                    // One packet or handler that fails is reported and the loop goes on.
+                    try
                     {
                         // ReceiveImmediate does not block, so this loop polls and spins while no
                         // data is waiting.
@@ -164,14 +172,12 @@ namespace NNFServer
                                 ClientHandler.Instance.PushServerPacket(MessageType.HEARTBEAT, 0, DataPacket.RawSerialize(Global.Instance._heartBeatInfo));
                                 continue;
                             }
-                            if (_iSubscribe.Contains(_obj.Token))
+                            bool subscribed;
+                            lock (_iSubscribe) subscribed = _iSubscribe.Contains(_obj.Token);
+                            if (subscribed)
                             {
-                                // Each price event runs on its own task, so handlers can run
-                                // concurrently and out of arrival order.
-                                var _console2 = Task.Factory.StartNew(() =>
-                                {
-                                    OnDataArrived.Raise(OnDataArrived, this.OnDataArrived.CreateReadOnlyArgs(_obj));
-                                });
+                                // Handlers run here, one price at a time, in order of arrival.
+                                OnDataArrived.Raise(OnDataArrived, this.OnDataArrived.CreateReadOnlyArgs(_obj));
                             }
                             // Any normal price packet marks the data feed healthy again for the
                             // next heartbeat.
@@ -179,36 +185,36 @@ namespace NNFServer
                             cts.Token.ThrowIfCancellationRequested();
                         }
                     }
-                }
-                catch (OperationCanceledException ex)
-                {
-                    Console.WriteLine("Cancellation invoked: " + ex.StackTrace);
-                    flag = true;
-                }
-                catch (AggregateException ae)
-                {
-                    if (ae.InnerException is OperationCanceledException)
+                    catch (OperationCanceledException ex)
                     {
-                        Console.WriteLine("Some OperationCanceledException exception " + ae.InnerException.StackTrace);
+                        Console.WriteLine("Cancellation invoked: " + ex.StackTrace);
                         flag = true;
                     }
-                }
-                catch (Exception ex)
-                {
-                    Console.WriteLine("Exception Raised " + ex.StackTrace);
-                }
-                finally
-                {
-                    // The socket is disposed here only when the loop ended by cancellation; other
-                    // exceptions leave it in place.
-                    if (flag)
+                    catch (AggregateException ae)
                     {
-                        if (subscriber != null)
+                        if (ae.InnerException is OperationCanceledException)
                         {
-                            subscriber.Dispose();
-                            subscriber = null;
-                        }                       
-                        Console.WriteLine("finally Called Disposed All Socket");
+                            Console.WriteLine("Some OperationCanceledException exception " + ae.InnerException.StackTrace);
+                            flag = true;
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        Console.WriteLine("Exception Raised " + ex.StackTrace);
+                    }
+                    finally
+                    {
+                        // The socket is disposed here only when the loop ended by cancellation; other
+                        // exceptions leave it in place.
+                        if (flag)
+                        {
+                            if (subscriber != null)
+                            {
+                                subscriber.Dispose();
+                                subscriber = null;
+                            }                       
+                            Console.WriteLine("finally Called Disposed All Socket");
+                        }
                     }
                 }
             }, cts.Token);
@@ -216,7 +222,7 @@ namespace NNFServer
 
         public void Dispose()
         {
-            _iSubscribe.Clear();
+            lock (_iSubscribe) _iSubscribe.Clear();
             cts.Cancel();
 
             /*Dispose Socket */

@@ -68,6 +68,16 @@ namespace NNFServer.Tests
             server.StartDataServer(1);
             var udp = new UDP_Reciever(bcast);
             udp.UDPReciever();
+            // A subscriber's handler sees each price in order of arrival, even after it failed once.
+            var seen = new System.Collections.Generic.List<int[]>();
+            udp.Subscribe = 41002;
+            udp.OnDataArrived += (sender, e) =>
+            {
+                lock (seen)
+                    seen.Add(new[] { e.Parameter.MAXBID, e.Parameter.MINASK, e.Parameter.LTP });
+                if (seen.Count == 1)
+                    throw new InvalidOperationException("handler failed");
+            };
             var prices = Bus.Subscriber(bcast, new byte[0]);
             var feed = new FeedServer.Feed(DataServer.ReadSetting("1"), Convert.ToInt32(DataServer.ReadSetting("PORT1")), 1, 10791) { Skip = 3 };
             // Prices in order of arrival by token; the gap's marker and the next price may come
@@ -101,6 +111,8 @@ namespace NNFServer.Tests
                 Prices(next(41002), 100, 0, 108);
                 feed.Send("X 41002 1 B 100 10");
                 Prices(next(41002), 0, 0, 108);
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => seen.Count == 4, 20000));
+                Assert.Equal(new[] { new[] { 100, 0, 0 }, new[] { 100, 110, 0 }, new[] { 100, 0, 108 }, new[] { 0, 0, 108 } }, seen);
 
                 var heartbeat = Bus.Next(clients, m => true, 10000);
                 Assert.False(((HeartBeatInfo)DataPacket.RawDeserialize(heartbeat.Skip(10).ToArray(), typeof(HeartBeatInfo))).dataStatus);

@@ -76,10 +76,13 @@ namespace Data.Sigleton
             // 134217728 bytes is 128 MiB, a large kernel buffer so bursts are queued rather than
             // dropped while the loop is busy.
             client.ReceiveBufferSize = 134217728;
+            // Stopping the data server closes the socket, which ends a Receive that is waiting and
+            // leaves the group.
+            Hash_table.Hash_Table.cts.Token.Register(client.Close);
 
-            try
+            Task.Factory.StartNew(() =>
             {
-                Task.Factory.StartNew(() =>
+                try
                 {
                     // actSeq starts at 0, so the first packet is only stored directly if its
                     // sequence is 1; anything higher is handled as a gap.
@@ -130,32 +133,32 @@ namespace Data.Sigleton
                         }
                         Hash_table.Hash_Table.cts.Token.ThrowIfCancellationRequested();
                     }
-                }, Hash_table.Hash_Table.cts.Token);
-            }
-            catch (OperationCanceledException)
-            {
-                Console.WriteLine("Cancellation invoked");
-            }
-            catch (AggregateException ae)
-            {
-                if (ae.InnerException is OperationCanceledException)
+                }
+                catch (OperationCanceledException)
                 {
-                    if (client != null && client.Connected)
+                    Console.WriteLine("Cancellation invoked");
+                }
+                catch (AggregateException ae)
+                {
+                    if (ae.InnerException is OperationCanceledException)
                     {
-                        client.Shutdown(SocketShutdown.Both);
-                        client.Close();
+                        if (client != null && client.Connected)
+                        {
+                            client.Shutdown(SocketShutdown.Both);
+                            client.Close();
+                        }
+                        Environment.Exit(0);
                     }
-                    Environment.Exit(0);
+                    else
+                    {
+                        Console.WriteLine("Some unexpected exception  from Index " + Index);
+                    }
                 }
-                else
+                catch (Exception exec)
                 {
-                    Console.WriteLine("Some unexpected exception  from Index " + Index);
+                    Console.WriteLine("Exception Raised from Index " + Index + "  " + exec.Message);
                 }
-            }
-            catch (Exception exec)
-            {
-                Console.WriteLine("Exception Raised from Index " + Index + "  " + exec.Message);
-            }
+            }, Hash_table.Hash_Table.cts.Token);
         }
 
         /// <summary>
@@ -164,9 +167,9 @@ namespace Data.Sigleton
         /// </summary>
         private void Consumer(int Index)
         {
-            try
+            Task.Factory.StartNew(() =>
             {
-                Task.Factory.StartNew(() =>
+                try
                 {
                     int g_seqNo = 1;
                     int sID = 0;
@@ -186,7 +189,7 @@ namespace Data.Sigleton
                             Console.WriteLine("Consumer {0} started with updated Seq {1} StreamNo {2}", Index, g_seqNo, sID);
                         }
 
-                        var lockObj = new Object(); 
+                        var lockObj = Hash_table.Hash_Table.dataItems[sID];
                         lock(lockObj)
                         {
                              Object result;
@@ -205,27 +208,27 @@ namespace Data.Sigleton
                     }
 
                     Console.WriteLine("No more items to take.");
-                }, Hash_table.Hash_Table.cts.Token);
-            }
-            catch (OperationCanceledException)
-            {
-                Console.WriteLine("Cancellation invoked");
-            }
-            catch (AggregateException ae)
-            {
-                if (ae.InnerException is OperationCanceledException)
-                {
-                    Environment.Exit(0);
                 }
-                else
+                catch (OperationCanceledException)
                 {
-                    Console.WriteLine("Some unexpected exception  from Consumer ");
+                    Console.WriteLine("Cancellation invoked");
                 }
-            }
-            catch (Exception exec)
-            {
-                Console.WriteLine("Exception Raised from Consumer  " + exec.Message);
-            }
+                catch (AggregateException ae)
+                {
+                    if (ae.InnerException is OperationCanceledException)
+                    {
+                        Environment.Exit(0);
+                    }
+                    else
+                    {
+                        Console.WriteLine("Some unexpected exception  from Consumer ");
+                    }
+                }
+                catch (Exception exec)
+                {
+                    Console.WriteLine("Exception Raised from Consumer  " + exec.Message);
+                }
+            }, Hash_table.Hash_Table.cts.Token);
         }
 
         /// <summary>
