@@ -240,9 +240,11 @@ namespace NNFServer
             Int32 TotalSend = 2;
             Int32 cnt = 0;
             Console.WriteLine("Sender Start");
-            try
+            // This link's own token: a later Connect cancels it and puts a new one in the field.
+            var cts = this.cts;
+            Task.Factory.StartNew(() =>
             {
-                Task.Factory.StartNew(() =>
+                try
                 {
                     byte[] md5hash = new byte[16];
                     while (!cts.IsCancellationRequested)
@@ -275,7 +277,7 @@ namespace NNFServer
                                             buffertosend.Length - 24, md5hash);
                                         md5hash.CopyTo(buffertosend, 8);
 
-                                        Logic.Instance.InvitationCount--;
+                                        lock (Logic.Instance) Logic.Instance.InvitationCount--;
                                         Connectionsocket.Send(buffertosend);
                                         cnt++;
                                         TotalSend++;
@@ -296,31 +298,31 @@ namespace NNFServer
 
                         cts.Token.ThrowIfCancellationRequested();
                     }
-                }, cts.Token);
 
-            }
-            catch (OperationCanceledException e)
-            {
-                Console.WriteLine($"Cancellation invoked: {e.Message}");
-            }
-            catch (AggregateException ae)
-            {
-                Exceptionthrown = true; LastError = ae.StackTrace.ToString(); Holder._LogQueueStr.Enqueue("Error :" + ae.StackTrace);
-                Console.WriteLine("Some unexpected exception ");
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine("Exception Raised " + ex.StackTrace);
-                Exceptionthrown = true; LastError = ex.StackTrace.ToString(); Holder._LogQueueStr.Enqueue("Error :" + ex.StackTrace);
-            }
-            finally
-            {
+                }
+                catch (OperationCanceledException e)
+                {
+                    Console.WriteLine($"Cancellation invoked: {e.Message}");
+                }
+                catch (AggregateException ae)
+                {
+                    Exceptionthrown = true; LastError = ae.StackTrace.ToString(); Holder._LogQueueStr.Enqueue("Error :" + ae.StackTrace);
+                    Console.WriteLine("Some unexpected exception ");
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("Exception Raised " + ex.StackTrace);
+                    Exceptionthrown = true; LastError = ex.StackTrace.ToString(); Holder._LogQueueStr.Enqueue("Error :" + ex.StackTrace);
+                }
+                finally
+                {
+                    Global.Instance._heartBeatInfo.tapStatus = false;
+                    ClientHandler.Instance.PushServerPacket(MessageType.NNFServerWebClientHeartBeat, 0,
+                                            DataPacket.RawSerialize(Global.Instance._heartBeatInfo));
+                }
                 Global.Instance._heartBeatInfo.tapStatus = false;
-                ClientHandler.Instance.PushServerPacket(MessageType.NNFServerWebClientHeartBeat, 0,
-                                        DataPacket.RawSerialize(Global.Instance._heartBeatInfo));
-            }
-            Global.Instance._heartBeatInfo.tapStatus = false;
-            Console.WriteLine("Tap DisConnected Sender Exit " + LastError);
+                Console.WriteLine("Tap DisConnected Sender Exit " + LastError);
+            }, cts.Token);
 
         }
 
@@ -330,16 +332,19 @@ namespace NNFServer
         /// </summary>
         internal void Recv()
         {
-            try
+            var cts = this.cts;
+            Task.Factory.StartNew(() =>
             {
-                Task.Factory.StartNew(() =>
+                try
                 {
                     while (!cts.IsCancellationRequested)
                     {
                         Byte[] bytes = new Byte[24];
-                        if (Connectionsocket.Receive(bytes, bytes.Length, SocketFlags.Partial) == 0)
+                        // A packet may arrive in several segments: read until the buffer is full.
+                        for (int got = 0, n; got < bytes.Length; got += n)
                         {
-                            throw new Exception("0 Bytes received");
+                            if ((n = Connectionsocket.Receive(bytes, got, bytes.Length - got, SocketFlags.Partial)) == 0)
+                                throw new Exception("0 Bytes received");
                         }
                         StrPacketFormatePacketCrack PolPack = new StrPacketFormatePacketCrack();
                         PolPack = (StrPacketFormatePacketCrack)(DataPacket.RawDeserialize(bytes, typeof(StrPacketFormatePacketCrack)));
@@ -351,9 +356,10 @@ namespace NNFServer
                         bytes = new Byte[packetLength - 24];
 
 
-                        if (Connectionsocket.Receive(bytes, bytes.Length, SocketFlags.Partial) == 0)
+                        for (int got = 0, n; got < bytes.Length; got += n)
                         {
-                            throw new Exception("0 Bytes received");
+                            if ((n = Connectionsocket.Receive(bytes, got, bytes.Length - got, SocketFlags.Partial)) == 0)
+                                throw new Exception("0 Bytes received");
                         }
                         if (verifySeqNo(IPAddress.HostToNetworkOrder(PolPack.SequenceNumber)))
                         {
@@ -363,7 +369,7 @@ namespace NNFServer
                             Int16 transactionCode = IPAddress.HostToNetworkOrder(BitConverter.ToInt16(bytes, 0));
                             if (transactionCode == (Int16)(TransactionCodes.SequenceCheck))
                             {
-                                Logic.Instance.InvitationCount = IPAddress.HostToNetworkOrder(BitConverter.ToInt16(bytes, 2));
+                                lock (Logic.Instance) Logic.Instance.InvitationCount = IPAddress.HostToNetworkOrder(BitConverter.ToInt16(bytes, 2));
                             }
                             else
                             {
@@ -375,37 +381,37 @@ namespace NNFServer
                         }
                         cts.Token.ThrowIfCancellationRequested();
                     }
-                }, cts.Token);
-            }
-            catch (OperationCanceledException e)
-            {
-                Console.WriteLine($"Cancellation invoked: {e.Message}");
-            }
-            catch (AggregateException ae)
-            {
-                cts.Cancel();
-                Exceptionthrown = true; LastError = ae.StackTrace; Holder._LogQueueStr.Enqueue("Error :" + ae.StackTrace);
-                Console.WriteLine("Exception Raised " + ae.StackTrace);
-                Instance.DisConnect();
+                }
+                catch (OperationCanceledException e)
+                {
+                    Console.WriteLine($"Cancellation invoked: {e.Message}");
+                }
+                catch (AggregateException ae)
+                {
+                    cts.Cancel();
+                    Exceptionthrown = true; LastError = ae.StackTrace; Holder._LogQueueStr.Enqueue("Error :" + ae.StackTrace);
+                    Console.WriteLine("Exception Raised " + ae.StackTrace);
+                    Instance.DisConnect();
 
-                Console.WriteLine("Some unexpected exception ");
-            }
-            catch (Exception ex)
-            {
-                cts.Cancel();
-                Exceptionthrown = true; LastError = ex.StackTrace; Holder._LogQueueStr.Enqueue("Error :" + ex.StackTrace);
-                Console.WriteLine("Exception Raised " + ex.StackTrace);
-                Instance.DisConnect();
-            }
-            finally
-            {
+                    Console.WriteLine("Some unexpected exception ");
+                }
+                catch (Exception ex)
+                {
+                    cts.Cancel();
+                    Exceptionthrown = true; LastError = ex.StackTrace; Holder._LogQueueStr.Enqueue("Error :" + ex.StackTrace);
+                    Console.WriteLine("Exception Raised " + ex.StackTrace);
+                    Instance.DisConnect();
+                }
+                finally
+                {
+                    Global.Instance._heartBeatInfo.tapStatus = false;
+                    ClientHandler.Instance.PushServerPacket(MessageType.NNFServerWebClientHeartBeat, 0,
+                                            DataPacket.RawSerialize(Global.Instance._heartBeatInfo));
+
+                }
                 Global.Instance._heartBeatInfo.tapStatus = false;
-                ClientHandler.Instance.PushServerPacket(MessageType.NNFServerWebClientHeartBeat, 0,
-                                        DataPacket.RawSerialize(Global.Instance._heartBeatInfo));
-
-            }
-            Global.Instance._heartBeatInfo.tapStatus = false;
-            Console.WriteLine("Tap DisConnected Recever Exit " + LastError);
+                Console.WriteLine("Tap DisConnected Recever Exit " + LastError);
+            }, cts.Token);
         }
         private bool ReSignIn()
         {
@@ -615,6 +621,8 @@ namespace NNFServer
                     if (parseList.Count > 1)
                     {
                         Connectionsocket.Connect(CreateIpEndPoint((string)parseList[0], Convert.ToInt32((string)parseList[1])));
+                        // Stops the previous link's loops, which share the socket and the sequence number.
+                        cts.Cancel();
                         cts = new CancellationTokenSource();
                         Send();
                         return true;

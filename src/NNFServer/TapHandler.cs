@@ -18,7 +18,7 @@ namespace NNFServer
         private OsUtil _osUtil;
         /// <summary>
         /// Static and written from two threads: the menu loop sets it on connect, disconnect and
-        /// exit, and the sign-in thread sets it on success.
+        /// exit, and the sign-in thread sets it on success and clears it on failure.
         /// </summary>
         private static bool _clientconnected;
 
@@ -133,10 +133,10 @@ namespace NNFServer
                     case OsUtil.OsCmd.OS_SIGNIN:
                         // Sign-in runs on its own thread, which also reads the portfolio,
                         // local-database and download answers from the console. The menu thread
-                        // pauses 10 s before showing the menu again.
+                        // waits for it, so it reads none of the answers.
                         Thread start = new Thread(AttemptToSignIn);
                         start.Start();
-                        Thread.Sleep(10000);
+                        start.Join();
                         break;
                     case OsUtil.OsCmd.OS_DATA:
                         Console.WriteLine("How many streams do you want to read ?");
@@ -200,12 +200,17 @@ namespace NNFServer
                         Console.WriteLine(" Enter  StreamNumber , StartSequence, endSequence ");                
                         // The three values are read on the task thread, one per line, in this
                         // order: stream (short), start sequence (int), end sequence (int). A null
-                        // line converts to 0, and non-numeric text throws inside the task. The
-                        // menu waits for the task, so it reads none of the three.
-                        Task.WaitAny(Task.Factory.StartNew(() => 
+                        // line converts to 0, and non-numeric text throws inside the task, which is
+                        // reported. The task reads all three first and the menu waits for it, so
+                        // the menu reads none of them.
+                        var recovery = Task.Factory.StartNew(() => 
                         {
-                            new Data.Sigleton.RecoveryClass().RecoverData(Convert.ToInt16(Console.ReadLine()), Convert.ToInt32(Console.ReadLine()), Convert.ToInt32(Console.ReadLine()));
-                        }));
+                            var values = new[] { Console.ReadLine(), Console.ReadLine(), Console.ReadLine() };
+                            new Data.Sigleton.RecoveryClass().RecoverData(Convert.ToInt16(values[0]), Convert.ToInt32(values[1]), Convert.ToInt32(values[2]));
+                        });
+                        Task.WaitAny(recovery);
+                        if (recovery.IsFaulted)
+                            Console.WriteLine("Recovery not run: " + recovery.Exception.InnerException.Message);
                         Console.WriteLine("=============");
                         break;
 
@@ -302,8 +307,9 @@ namespace NNFServer
             }
             else if (Global.Instance.SignInStatus)
             {
-                // Reached when SignIn succeeded but SignInStatus was already true. The last error
-                // is appended to the message.
+                // Reached when SignIn succeeded but SignInStatus was already true, as after a
+                // dropped link: the link is up again. The last error is appended to the message.
+                Global.Instance._heartBeatInfo.tapStatus = true;
                 Console.WriteLine("=============");
                 Console.WriteLine("SignIn Already....." + OsClient.Instance.GetLastError());
                 Console.WriteLine("=============");
@@ -312,6 +318,7 @@ namespace NNFServer
             {
                 // Any failed sign-in drops the connection to the exchange link.
                 OsClient.Instance.DisConnect();
+                _clientconnected = false;
                 Console.WriteLine("=============");
                 Holder._LogQueueStr.Enqueue("Error: " + OsClient.Instance.GetLastError());
                 Console.WriteLine("SignIn Failed....." + OsClient.Instance.GetLastError());

@@ -162,7 +162,9 @@ namespace NNFServer
         public void ORDER_CXL_CONFIRMATION_TR(byte[] buffer)
         {
             MS_OE_RESPONSE_TR order_cxl_con_Tr = (MS_OE_RESPONSE_TR)DataPacket.RawDeserialize(buffer, typeof(MS_OE_RESPONSE_TR));
-            switch (holder.HolderOrder[Logic.Instance.DoubleEndianChange(order_cxl_con_Tr.OrderNumber)].GetType())
+            Structure.Order cancelled;
+            // An order the program does not hold (e.g. placed before a restart) has nothing to remove.
+            switch (holder.HolderOrder.TryGetValue(Logic.Instance.DoubleEndianChange(order_cxl_con_Tr.OrderNumber), out cancelled) ? cancelled.GetType() : 0)
             {
                 case Structure.OrderType.BOARD_LOT_IN:
                     Structure.Order order1;
@@ -216,7 +218,7 @@ namespace NNFServer
                         ClientHandler.Instance.PushServerPacket(MessageType.CONFIRMATION_OUT, nnf, buffer);
                     }
 
-                    if (trade_confirm_tr.RemainingVolume <= 0)
+                    if (IPAddress.NetworkToHostOrder(trade_confirm_tr.RemainingVolume) <= 0)
                     {
                         Structure.Order order1;
                         holder.HolderOrder.TryRemove(Logic.Instance.DoubleEndianChange(trade_confirm_tr.ResponseOrderNumber), out order1);
@@ -237,7 +239,7 @@ namespace NNFServer
                         ClientHandler.Instance.PushServerPacket(MessageType.CONFIRMATION_OUT, nnf, buffer);
                     }
 
-                    if (trade_confirm_tr.RemainingVolume <= 0)
+                    if (IPAddress.NetworkToHostOrder(trade_confirm_tr.RemainingVolume) <= 0)
                     {
                         Structure.Order order1;
                         holder.HolderOrder.TryRemove(Logic.Instance.DoubleEndianChange(trade_confirm_tr.ResponseOrderNumber), out order1);
@@ -559,7 +561,6 @@ namespace NNFServer
         {
             EX_PL_REQUEST ex_pl_con_out = (EX_PL_REQUEST)DataPacket.RawDeserialize(buffer, typeof(EX_PL_REQUEST));
             Holder.HolderDownload.AddOrUpdate(IPAddress.HostToNetworkOrder(ex_pl_con_out.header_obj.TransactionCode), ex_pl_con_out, (k, v) => ex_pl_con_out);
-            EX_PL_CXL_IN(Logic.Instance.DoubleEndianChange(ex_pl_con_out.obj_explinfo.ExplNumber));
         }
         public void EX_PL_MOD_CONFIRMATION(byte[] buffer)
         {
@@ -791,7 +792,7 @@ namespace NNFServer
             REQ_DOWNLOAD.SequenceNumber = IPAddress.NetworkToHostOrder(1105888127L);
             REQ_DOWNLOAD.header_obj.TransactionCode = IPAddress.NetworkToHostOrder(Convert.ToInt16((int)DownloadType.DOWNLOAD_REQUEST));
             REQ_DOWNLOAD.header_obj.LogTime = IPAddress.NetworkToHostOrder(0);
-            REQ_DOWNLOAD.header_obj.AlphaChar = Encoding.ASCII.GetBytes(((MS_SYSTEM_INFO_DATA)Holder.HolderDownload[(short)DownloadType.SYSTEM_INFORMATION_OUT]).header_obj.AlphaChar[0].ToString(System.Globalization.CultureInfo.InvariantCulture).ToUpper().PadRight(2));
+            REQ_DOWNLOAD.header_obj.AlphaChar = Encoding.ASCII.GetBytes(Convert.ToChar(((MS_SYSTEM_INFO_DATA)Holder.HolderDownload[(short)DownloadType.SYSTEM_INFORMATION_OUT]).header_obj.AlphaChar[0]).ToString(System.Globalization.CultureInfo.InvariantCulture).ToUpper().PadRight(2));
             REQ_DOWNLOAD.header_obj.TraderId = IPAddress.NetworkToHostOrder(Global.Instance.UserId);
             REQ_DOWNLOAD.header_obj.ErrorCode = IPAddress.NetworkToHostOrder((short)0);
             REQ_DOWNLOAD.header_obj.Timestamp = Encoding.ASCII.GetBytes("0".ToUpper().PadRight(8));
@@ -1131,7 +1132,7 @@ namespace NNFServer
                 BookType1 = IPAddress.NetworkToHostOrder((short)2),
                 DisclosedVol1 = IPAddress.NetworkToHostOrder(0),
                 DisclosedVolRemaining1 = IPAddress.NetworkToHostOrder(0),
-                TotalVolRemaining1 = IPAddress.NetworkToHostOrder(250),
+                TotalVolRemaining1 = IPAddress.NetworkToHostOrder(objR.Volume),
                 VolumeFilledToday1 = IPAddress.NetworkToHostOrder(0),
                 TriggerPrice1 = IPAddress.NetworkToHostOrder(0),
                 GoodTillDate1 = IPAddress.NetworkToHostOrder(0),
@@ -1153,7 +1154,7 @@ namespace NNFServer
                 {
                     DisclosedVol2 = IPAddress.NetworkToHostOrder(0),
                     DisclosedVolRemaining2 = IPAddress.NetworkToHostOrder(0),
-                    TotalVolRemaining2 = IPAddress.NetworkToHostOrder(250),
+                    TotalVolRemaining2 = IPAddress.NetworkToHostOrder(objR.obj_leg2.Volume2),
                     VolumeFilledToday2 = IPAddress.NetworkToHostOrder(0),
                     Price2 = IPAddress.NetworkToHostOrder(0),
                     TriggerPrice2 = IPAddress.NetworkToHostOrder(0),
@@ -1165,7 +1166,7 @@ namespace NNFServer
                 {
                     DisclosedVol2 = IPAddress.NetworkToHostOrder(0),
                     DisclosedVolRemaining2 = IPAddress.NetworkToHostOrder(0),
-                    TotalVolRemaining2 = IPAddress.NetworkToHostOrder(250),
+                    TotalVolRemaining2 = IPAddress.NetworkToHostOrder(objR.obj_leg3.Volume2),
                     VolumeFilledToday2 = IPAddress.NetworkToHostOrder(0),
                     Price2 = IPAddress.NetworkToHostOrder(0),
                     TriggerPrice2 = IPAddress.NetworkToHostOrder(0),
@@ -2156,7 +2157,6 @@ namespace NNFServer
                     SP_ORDER_CXL_REJ_OUT(buffer);
                     break;
                 case (int)OsCore.TransactionCode.SP_ORDER_ERROR_out:
-                    ClientHandler.Instance.OrderResponce(buffer);
                     ClientHandler.Instance.OrderResponce(buffer);
                     SP_ORDER_ERROR_out(buffer);
                     break;

@@ -188,9 +188,10 @@ namespace NNFServer.Tests
                 Request(MessageType.order, 555555100, Lot(2070, 555555100, 35001, 1, 100, 1900, regular));
                 Confirmed(555555100, 2075);
 
-                Request(MessageType.order, 555555100, Lot(20000, 555555100, 35002, 1, 50, 1500));
+                // 230 less the 30 traded leaves 200, whose low byte is 128 or more: the order stays open.
+                Request(MessageType.order, 555555100, Lot(20000, 555555100, 35002, 1, 230, 1500));
                 var resting = Entered(555555100, 20073);
-                Request(MessageType.order, 555555100, Lot(20040, 555555100, 35002, 1, 50, 1600, resting));
+                Request(MessageType.order, 555555100, Lot(20040, 555555100, 35002, 1, 230, 1600, resting));
                 Confirmed(555555100, 20074);
                 Request(MessageType.order, 666666100, Lot(20000, 666666100, 35002, 2, 30, 1550));
                 Confirmed(666666100, 20073);
@@ -208,7 +209,8 @@ namespace NNFServer.Tests
                 Request(MessageType.order, 555555100, Spread(2102, 555555100));
                 Confirmed(555555100, 2125);
                 Request(MessageType.order, 555555100, Spread(2104, 555555100));
-                Confirmed(555555100, 2126);
+                var threeLegs = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(Reply(MessageType.CONFIRMATION_OUT, 555555100, b => Confirmation(b).Item1 == 2126), typeof(MS_SPD_OE_REQUEST));
+                Assert.Equal(new[] { 50, 50, 50 }, new[] { threeLegs.TotalVolRemaining1, threeLegs.leg2.TotalVolRemaining2, threeLegs.leg3.TotalVolRemaining2 }.Select(IPAddress.NetworkToHostOrder));
                 Request(MessageType.order, 555555100, Lot(2062, 555555100, 0, 0, 0, 0));
                 Assert.NotNull(Reply(MessageType.CONFIRMATION_OUT, 555555100, b => Confirmation(b).Item1 == 2130));
             }

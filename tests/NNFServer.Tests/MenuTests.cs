@@ -38,7 +38,7 @@ namespace NNFServer.Tests
         /// The program itself, in a process of its own, as the operator starts it.
         /// </summary>
         [Fact]
-        public void MenuRefusesAClientIdThatIsNoNumberAndExits()
+        public void MenuRefusesAClientIdOrARecoveryValueThatIsNoNumberAndExits()
         {
             // A copy with client ports of its own: this process may hold the configured ones.
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "nnfserver-menu")).FullName;
@@ -55,12 +55,15 @@ namespace NNFServer.Tests
             };
             using (var program = Process.Start(start))
             {
-                program.StandardInput.Write("clogout\nabc\nqueue\nexit\n");
+                program.StandardInput.Write("clogout\nabc\nqueue\nrecovery\nx\n1\n3\nexit\n");
                 program.StandardInput.Close();
                 var text = program.StandardOutput.ReadToEnd();
                 Assert.True(program.WaitForExit(30000));
                 Assert.Contains("Contract file loaded successfully", text);
                 Assert.Contains("Client ID Not Valid", text);
+                // A recovery value that is no number is reported, and the values after it are not menu commands.
+                Assert.Contains("Recovery not run", text);
+                Assert.DoesNotContain("UNDEFINED Command", text);
                 Assert.Contains("Sever LogOff SuccessFully", text);
             }
         }
