@@ -86,13 +86,12 @@ namespace NNFServer
 		{
 			lock (this)
 			{
-				var buffer = data;
-				long i = (CID != 0L) ? ((((CID % 1000 < 100)) && CID != 0) ? CID + 100 : CID) : 0;
+				long i = (CID != 0L) ? (CID % 1000 < 100 && CID != 0 ? CID + 100 : CID) : 0;
 
 				var conversationbyte = BitConverter.GetBytes((short)conversationenum);
 				var clientIdbuffer = BitConverter.GetBytes(i);
 				var ETXbyte = BitConverter.GetBytes(77);
-				var a = conversationbyte.Concat(clientIdbuffer).Concat(buffer).Concat(ETXbyte).ToArray();
+				var a = conversationbyte.Concat(clientIdbuffer).Concat(data).Concat(ETXbyte).ToArray();
 				var Sento = sockClientPub.SendImmediate(a);
 				if (conversationenum != MessageType.hrtbitserver)
 				{
@@ -108,12 +107,11 @@ namespace NNFServer
 		{
 			lock (this)
 			{
-				var buffer = data;
-				long i = (CID != 0L) ? ((((CID % 1000 < 100)) && CID != 0) ? CID + 100 : CID) : 0;
+				long i = (CID != 0L) ? (CID % 1000 < 100 && CID != 0 ? CID + 100 : CID) : 0;
 
 				var conversationbyte = BitConverter.GetBytes((short)conversationenum);
 				var clientIdbuffer = BitConverter.GetBytes(i);
-				var a = conversationbyte.Concat(clientIdbuffer).Concat(buffer).ToArray();
+				var a = conversationbyte.Concat(clientIdbuffer).Concat(data).ToArray();
 				var Sento = sockClientPub.SendImmediate(a);
 				if (conversationenum != MessageType.hrtbitserver)
 				{
@@ -337,7 +335,7 @@ namespace NNFServer
                     PushServerPacket(MessageType.LoginAdmin, Global.Instance.AdminId, Encoding.ASCII.GetBytes("S" + lIn.ClintId));
                 }
                 buffer = DataPacket.RawSerialize(lIn);
-                PushServerPacket(MessageType.logres, Convert.ToInt64(lIn.ClintId), buffer);
+                PushServerPacket(MessageType.logres, lIn.ClintId, buffer);
                 Console.WriteLine("Client LogIn Status : " + Enum.GetName(typeof(LogInStatus), lIn.Status) + ", lIn.ClintId: " + lIn.ClintId + ", Length: " + buffer.Length + ", LogInTime: " + DateTime.Now);
             }
 		}

@@ -150,7 +150,7 @@ namespace NNFServer
                         Logic.Instance.SeqNo = 0;
                         Logic.Instance.InvitationCount = 0;
                         DisConnect();
-                        Thread.Sleep((int)Global.Instance.AutoReSignInWait);
+                        Thread.Sleep(Global.Instance.AutoReSignInWait);
                         if (Global.Instance.AutoSignInAttemped <= AutoSignInCnt)
                         {
                             Exceptionthrown = true; LastError = "Attemped Max LogIn attemped "; return false;
@@ -182,7 +182,7 @@ namespace NNFServer
                         Logic.Instance.SeqNo = 0;
                         Logic.Instance.InvitationCount = 0;
                         DisConnect();
-                        Thread.Sleep((int)Global.Instance.AutoReSignInWait);
+                        Thread.Sleep(Global.Instance.AutoReSignInWait);
                         if (Global.Instance.AutoSignInAttemped <= AutoSignInCnt)
                         {
                             Exceptionthrown = true; LastError = "Attemped Max LogIn attemped "; return false;
@@ -207,7 +207,7 @@ namespace NNFServer
                         Logic.Instance.SeqNo = 0;
                         Logic.Instance.InvitationCount = 0;
                         DisConnect();
-                        Thread.Sleep((int)Global.Instance.AutoReSignInWait);
+                        Thread.Sleep(Global.Instance.AutoReSignInWait);
                         if (Global.Instance.AutoSignInAttemped <= AutoSignInCnt)
                         {
                             Exceptionthrown = true; LastError = "Attemped Max LogIn attemped "; return false;
@@ -477,7 +477,7 @@ namespace NNFServer
                         Logic.Instance.SeqNo = 0;
                         Logic.Instance.InvitationCount = 0;
                         DisConnect();
-                        Thread.Sleep((int)Global.Instance.AutoReSignInWait);
+                        Thread.Sleep(Global.Instance.AutoReSignInWait);
                         if (Global.Instance.AutoSignInAttemped <= AutoSignInCnt)
                         {
                             Exceptionthrown = true; LastError = "Attemped Max LogIn attemped "; return false;
@@ -509,7 +509,7 @@ namespace NNFServer
                         Logic.Instance.SeqNo = 0;
                         Logic.Instance.InvitationCount = 0;
                         DisConnect();
-                        Thread.Sleep((int)Global.Instance.AutoReSignInWait);
+                        Thread.Sleep(Global.Instance.AutoReSignInWait);
                         if (Global.Instance.AutoSignInAttemped <= AutoSignInCnt)
                         {
                             Exceptionthrown = true; LastError = "Attemped Max LogIn attemped "; return false;
@@ -537,7 +537,7 @@ namespace NNFServer
                         Logic.Instance.SeqNo = 0;
                         Logic.Instance.InvitationCount = 0;
                         DisConnect();
-                        Thread.Sleep((int)Global.Instance.AutoReSignInWait);
+                        Thread.Sleep(Global.Instance.AutoReSignInWait);
                         if (Global.Instance.AutoSignInAttemped <= AutoSignInCnt)
                         {
                             Exceptionthrown = true; LastError = "Attemped Max LogIn attemped "; return false;
@@ -620,7 +620,7 @@ namespace NNFServer
                     parseList = OsUtil.ParseParams(cmdstring);
                     if (parseList.Count > 1)
                     {
-                        Connectionsocket.Connect(CreateIpEndPoint((string)parseList[0], Convert.ToInt32((string)parseList[1])));
+                        Connectionsocket.Connect(CreateIpEndPoint(parseList[0], Convert.ToInt32(parseList[1])));
                         // Stops the previous link's loops, which share the socket and the sequence number.
                         cts.Cancel();
                         cts = new CancellationTokenSource();

@@ -258,7 +258,7 @@ namespace NNFServer
                 // tapStatus is set before the heartbeat is serialized, so the broadcast packet
                 // carries true. The packet is addressed with 0.
                 Global.Instance._heartBeatInfo.tapStatus = true;
-                ClientHandler.Instance.PushServerPacket(MessageType.TAP_SERVER_SIGN_IN_INFO,0,(DataPacket.RawSerialize(Global.Instance._heartBeatInfo)));
+                ClientHandler.Instance.PushServerPacket(MessageType.TAP_SERVER_SIGN_IN_INFO,0,DataPacket.RawSerialize(Global.Instance._heartBeatInfo));
 
                 Console.WriteLine("=============");
                 Console.WriteLine("SignIn on TAP Successfilly...");

@@ -207,7 +207,7 @@ namespace NNFServer
                 case Structure.OrderType.ORDER_CONFIRMATION_TR:
 
                     Holder.holderOrderNNf.TryGetValue(respOrderTrans, out nnf);
-                    if (((((nnf % 1000)) == 100)))
+                    if (nnf % 1000 == 100)
                     {
                         nnf = nnf - 100;
                         ClientHandler.Instance.PushServerPacket2(MessageType.CONFIRMATION_OUT, nnf, buffer);
@@ -228,7 +228,7 @@ namespace NNFServer
                 case Structure.OrderType.SP_ORDER_CONFIRMATION:
 
                     Holder.holderOrderNNf.TryGetValue(respOrderTrans, out nnf);
-                    if (((((nnf % 1000)) == 100)))
+                    if (nnf % 1000 == 100)
                     {
                         nnf = nnf - 100;
                         ClientHandler.Instance.PushServerPacket2(MessageType.CONFIRMATION_OUT, nnf, buffer);
@@ -320,8 +320,8 @@ namespace NNFServer
             holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(sp_order_mod_out.OrderNumber1), new Structure.Order(3));
             holder.HolderOrder[Logic.Instance.DoubleEndianChange(sp_order_mod_out.OrderNumber1)].MsSpdOeRequest = sp_order_mod_out;
             //** Manul Order
-            long nnf = ((Int64)Logic.Instance.DoubleEndianChange(sp_order_mod_out.NnfField));
-            if (((((nnf % 1000)) == 100)))
+            long nnf = (Int64)Logic.Instance.DoubleEndianChange(sp_order_mod_out.NnfField);
+            if (nnf % 1000 == 100)
             {
                 nnf = nnf - 100;
             }
@@ -337,8 +337,8 @@ namespace NNFServer
             holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(sp_cxl_con_out.OrderNumber1), new Structure.Order(3));
             holder.HolderOrder[Logic.Instance.DoubleEndianChange(sp_cxl_con_out.OrderNumber1)].MsSpdOeRequest = sp_cxl_con_out;
             //** Manul Order
-            long nnf = ((Int64)Logic.Instance.DoubleEndianChange(sp_cxl_con_out.NnfField));
-            if (((((nnf % 1000)) == 100)))
+            long nnf = (Int64)Logic.Instance.DoubleEndianChange(sp_cxl_con_out.NnfField);
+            if (nnf % 1000 == 100)
             {
                 nnf = nnf - 100;
             }
@@ -351,8 +351,8 @@ namespace NNFServer
             holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(sp_order_con_out.OrderNumber1), new Structure.Order(3));
             holder.HolderOrder[Logic.Instance.DoubleEndianChange(sp_order_con_out.OrderNumber1)].MsSpdOeRequest = sp_order_con_out;
             //** Manul Order
-            long nnf = ((Int64)Logic.Instance.DoubleEndianChange(sp_order_con_out.NnfField));
-            if (((((nnf % 1000)) == 100)))
+            long nnf = (Int64)Logic.Instance.DoubleEndianChange(sp_order_con_out.NnfField);
+            if (nnf % 1000 == 100)
             {
                 nnf = nnf - 100;
             }
@@ -362,12 +362,12 @@ namespace NNFServer
         public void TWOL_ORDER_CONFIRMATION(byte[] buffer)
         {
             MS_SPD_OE_REQUEST twol_order_error_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
-            Holder.holderOrderNNf[Logic.Instance.DoubleEndianChange(twol_order_error_out.OrderNumber1)] = ((Int64)Logic.Instance.DoubleEndianChange(twol_order_error_out.NnfField));
+            Holder.holderOrderNNf[Logic.Instance.DoubleEndianChange(twol_order_error_out.OrderNumber1)] = (Int64)Logic.Instance.DoubleEndianChange(twol_order_error_out.NnfField);
             holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(twol_order_error_out.OrderNumber1), new Structure.Order(3));
             holder.HolderOrder[Logic.Instance.DoubleEndianChange(twol_order_error_out.OrderNumber1)].MsSpdOeRequest = twol_order_error_out;
             //** Manul Order
-            long nnf = ((Int64)Logic.Instance.DoubleEndianChange(twol_order_error_out.NnfField));
-            if (((((nnf % 1000)) == 100)))
+            long nnf = (Int64)Logic.Instance.DoubleEndianChange(twol_order_error_out.NnfField);
+            if (nnf % 1000 == 100)
             {
                 nnf = nnf - 100;
                 ClientHandler.Instance.PushServerPacket(MessageType.CONFIRMATION_OUT, nnf, buffer);
@@ -381,12 +381,12 @@ namespace NNFServer
         public void THRL_ORDER_CONFIRMATION(byte[] buffer)
         {
             MS_SPD_OE_REQUEST thrl_order_error_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
-            Holder.holderOrderNNf[Logic.Instance.DoubleEndianChange(thrl_order_error_out.OrderNumber1)] = ((Int64)Logic.Instance.DoubleEndianChange(thrl_order_error_out.NnfField));
+            Holder.holderOrderNNf[Logic.Instance.DoubleEndianChange(thrl_order_error_out.OrderNumber1)] = (Int64)Logic.Instance.DoubleEndianChange(thrl_order_error_out.NnfField);
             holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(thrl_order_error_out.OrderNumber1), new Structure.Order(3));
             holder.HolderOrder[Logic.Instance.DoubleEndianChange(thrl_order_error_out.OrderNumber1)].MsSpdOeRequest = thrl_order_error_out;
             //** Manul Order
-            long nnf = ((Int64)Logic.Instance.DoubleEndianChange(thrl_order_error_out.NnfField));
-            if (((((nnf % 1000)) == 100)))
+            long nnf = (Int64)Logic.Instance.DoubleEndianChange(thrl_order_error_out.NnfField);
+            if (nnf % 1000 == 100)
             {
                 nnf = nnf - 100;
                 ClientHandler.Instance.PushServerPacket(MessageType.CONFIRMATION_OUT, nnf, buffer);
@@ -404,8 +404,8 @@ namespace NNFServer
         {
             MS_SPD_OE_REQUEST sp_order_con_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
             //** Manul Order
-            long nnf = ((Int64)Logic.Instance.DoubleEndianChange(sp_order_con_out.NnfField));
-            if (((((nnf % 1000)) == 100)))
+            long nnf = (Int64)Logic.Instance.DoubleEndianChange(sp_order_con_out.NnfField);
+            if (nnf % 1000 == 100)
             {
                 nnf = nnf - 100;
                 ClientHandler.Instance.PushServerPacket(MessageType.CONFIRMATION_OUT, nnf, buffer);
@@ -421,8 +421,8 @@ namespace NNFServer
         {
             MS_SPD_OE_REQUEST sp_order_con_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
             //** Manul Order
-            long nnf = ((Int64)Logic.Instance.DoubleEndianChange(sp_order_con_out.NnfField));
-            if (((((nnf % 1000)) == 100)))
+            long nnf = (Int64)Logic.Instance.DoubleEndianChange(sp_order_con_out.NnfField);
+            if (nnf % 1000 == 100)
             {
                 nnf = nnf - 100;
                 ClientHandler.Instance.PushServerPacket(MessageType.CONFIRMATION_OUT, nnf, buffer);
@@ -439,8 +439,8 @@ namespace NNFServer
         {
             MS_SPD_OE_REQUEST twol_cxl_con_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
             //** Manul Order
-            long nnf = ((Int64)Logic.Instance.DoubleEndianChange(twol_cxl_con_out.NnfField));
-            if (((((nnf % 1000)) == 100)))
+            long nnf = (Int64)Logic.Instance.DoubleEndianChange(twol_cxl_con_out.NnfField);
+            if (nnf % 1000 == 100)
             {
                 nnf = nnf - 100;
                 ClientHandler.Instance.PushServerPacket(MessageType.CONFIRMATION_OUT, nnf, buffer);
@@ -458,8 +458,8 @@ namespace NNFServer
         {
             MS_SPD_OE_REQUEST thrl_cxl_con_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
             //** Manul Order
-            long nnf = ((Int64)Logic.Instance.DoubleEndianChange(thrl_cxl_con_out.NnfField));
-            if (((((nnf % 1000)) == 100)))
+            long nnf = (Int64)Logic.Instance.DoubleEndianChange(thrl_cxl_con_out.NnfField);
+            if (nnf % 1000 == 100)
             {
                 nnf = nnf - 100;
                 ClientHandler.Instance.PushServerPacket(MessageType.CONFIRMATION_OUT, nnf, buffer);
@@ -486,7 +486,7 @@ namespace NNFServer
             long nnf;
 
             Holder.holderOrderNNf.TryGetValue(respOrderTrans, out nnf);
-            if (((((nnf % 1000)) == 100)))
+            if (nnf % 1000 == 100)
             {
                 nnf = nnf - 100;
                 ClientHandler.Instance.PushServerPacket(MessageType.CONFIRMATION_OUT, nnf, buffer);
@@ -790,7 +790,7 @@ namespace NNFServer
         {
             MS_MESSAGE_DOWNLOAD REQ_DOWNLOAD = new MS_MESSAGE_DOWNLOAD();
             REQ_DOWNLOAD.SequenceNumber = IPAddress.NetworkToHostOrder(1105888127L);
-            REQ_DOWNLOAD.header_obj.TransactionCode = IPAddress.NetworkToHostOrder(Convert.ToInt16((int)DownloadType.DOWNLOAD_REQUEST));
+            REQ_DOWNLOAD.header_obj.TransactionCode = IPAddress.NetworkToHostOrder((short)DownloadType.DOWNLOAD_REQUEST);
             REQ_DOWNLOAD.header_obj.LogTime = IPAddress.NetworkToHostOrder(0);
             REQ_DOWNLOAD.header_obj.AlphaChar = Encoding.ASCII.GetBytes(Convert.ToChar(((MS_SYSTEM_INFO_DATA)Holder.HolderDownload[(short)DownloadType.SYSTEM_INFORMATION_OUT]).header_obj.AlphaChar[0]).ToString(System.Globalization.CultureInfo.InvariantCulture).ToUpper().PadRight(2));
             REQ_DOWNLOAD.header_obj.TraderId = IPAddress.NetworkToHostOrder(Global.Instance.UserId);
@@ -809,7 +809,7 @@ namespace NNFServer
             {
                 header_obj = new Message_Header
                 {
-                    TransactionCode = IPAddress.NetworkToHostOrder(Convert.ToInt16((int)OsCore.TransactionCode.BOARD_LOT_IN)),
+                    TransactionCode = IPAddress.NetworkToHostOrder((short)OsCore.TransactionCode.BOARD_LOT_IN),
                     LogTime = IPAddress.NetworkToHostOrder(0),
                     AlphaChar = Encoding.ASCII.GetBytes("".ToUpper().PadRight(2)),
                     TraderId = IPAddress.NetworkToHostOrder(Global.Instance.UserId),
@@ -886,7 +886,7 @@ namespace NNFServer
                 TransactionCode = IPAddress.NetworkToHostOrder((short)20000),
                 ReasonCode = IPAddress.NetworkToHostOrder((short)0),
                 BookType = IPAddress.NetworkToHostOrder((short)1),
-                GoodTillDate = IPAddress.NetworkToHostOrder((int)0),
+                GoodTillDate = IPAddress.NetworkToHostOrder(0),
                 st_ord_flg_obj = new ST_ORDER_FLAGS
                 {
                     STOrderFlagIn = Logic.Instance.GetBitsToByteValue(0, 0, 0, 1, 0, 0, 0, 0),
@@ -938,7 +938,7 @@ namespace NNFServer
             {
                 header_obj = new Message_Header
                 {
-                    TransactionCode = IPAddress.NetworkToHostOrder(Convert.ToInt16((int)OsCore.TransactionCode.SP_BOARD_LOT_IN)),
+                    TransactionCode = IPAddress.NetworkToHostOrder((short)OsCore.TransactionCode.SP_BOARD_LOT_IN),
                     LogTime = IPAddress.NetworkToHostOrder(0),
                     AlphaChar = Encoding.ASCII.GetBytes("".ToUpper().PadRight(2)),
                     TraderId = IPAddress.NetworkToHostOrder(Global.Instance.UserId),
@@ -974,11 +974,11 @@ namespace NNFServer
                 BrokerId1 = Encoding.ASCII.GetBytes(Global.Instance.MemberId.ToUpper().PadRight(5)),
                 Settlor1 = Encoding.ASCII.GetBytes("".ToUpper().PadRight(12)),
                 ProClient1 = IPAddress.NetworkToHostOrder((short)2),
-                SettlementPeriod1 = IPAddress.NetworkToHostOrder(Convert.ToInt16(10)),
+                SettlementPeriod1 = IPAddress.NetworkToHostOrder((short)10),
                 obj_add_order_flg = new ADDITIONAL_ORDER_FLAGS { Reserved1 = 2 },
                 NnfField = Logic.Instance.DoubleEndianChange(Convert.ToDouble(objR.ClintId)),
                 MktReplay = IPAddress.NetworkToHostOrder((Int64)0),
-                PriceDiff = IPAddress.NetworkToHostOrder(Convert.ToInt32(10)),
+                PriceDiff = IPAddress.NetworkToHostOrder(10),
                 leg2 = new MS_SPD_LEG_INFO
                 {
                     DisclosedVol2 = IPAddress.NetworkToHostOrder(0),
@@ -1067,7 +1067,7 @@ namespace NNFServer
                 BrokerId1 = Encoding.ASCII.GetBytes(Global.Instance.MemberId.ToUpper().PadRight(5)),
                 Settlor1 = Encoding.ASCII.GetBytes("".ToUpper().PadRight(12)),
                 ProClient1 = IPAddress.NetworkToHostOrder((short)2),
-                SettlementPeriod1 = IPAddress.NetworkToHostOrder(Convert.ToInt16(10)),
+                SettlementPeriod1 = IPAddress.NetworkToHostOrder((short)10),
                 obj_add_order_flg = new ADDITIONAL_ORDER_FLAGS { Reserved1 = 2 },
                 NnfField = Logic.Instance.DoubleEndianChange(Convert.ToDouble(objR.ClintId)),
                 MktReplay = IPAddress.NetworkToHostOrder((long)0),
@@ -1145,7 +1145,7 @@ namespace NNFServer
                 BrokerId1 = Encoding.ASCII.GetBytes(Global.Instance.MemberId.ToUpper().PadRight(5)),
                 Settlor1 = Encoding.ASCII.GetBytes("".ToUpper().PadRight(12)),
                 ProClient1 = IPAddress.NetworkToHostOrder((short)2),
-                SettlementPeriod1 = IPAddress.NetworkToHostOrder(Convert.ToInt16(10)),
+                SettlementPeriod1 = IPAddress.NetworkToHostOrder((short)10),
                 obj_add_order_flg = new ADDITIONAL_ORDER_FLAGS { Reserved1 = 2 },
                 NnfField = Logic.Instance.DoubleEndianChange(Convert.ToDouble(objR.ClintId)),
                 MktReplay = IPAddress.NetworkToHostOrder((long)0),
@@ -1283,7 +1283,7 @@ namespace NNFServer
                     obj_add_order_flg = holder.HolderOrder[orderNo].MsOeResponseTr.obj_add_order_flg,
                     filler = holder.HolderOrder[orderNo].MsOeResponseTr.filler,
                     nnffield = Logic.Instance.DoubleEndianChange(Convert.ToDouble(objR.ClintId)),
-                    TransactionCode = IPAddress.NetworkToHostOrder((Int16)((int)OsCore.TransactionCode.ORDER_CANCEL_IN_TR)),
+                    TransactionCode = IPAddress.NetworkToHostOrder((Int16)OsCore.TransactionCode.ORDER_CANCEL_IN_TR),
                     Modified_CancelledBy = Convert.ToByte('T'),
                 });
                 StrPacketFormate p = new StrPacketFormate
@@ -1331,7 +1331,7 @@ namespace NNFServer
                 sp_ser_track.filler = holder.HolderOrder[orderNo].MsOeResponseTr.filler;
 
                 sp_ser_track.nnffield = Logic.Instance.DoubleEndianChange(Convert.ToDouble(objR.ClintId));
-                sp_ser_track.TransactionCode = IPAddress.NetworkToHostOrder(Convert.ToInt16((int)OsCore.TransactionCode.ORDER_MOD_IN_TR));
+                sp_ser_track.TransactionCode = IPAddress.NetworkToHostOrder((short)OsCore.TransactionCode.ORDER_MOD_IN_TR);
                 sp_ser_track.Volume = IPAddress.NetworkToHostOrder(objR.Volume);
                 sp_ser_track.DisclosedVolume = sp_ser_track.Volume;
                 sp_ser_track.Price = IPAddress.NetworkToHostOrder(objR.Price);
@@ -1413,7 +1413,7 @@ namespace NNFServer
 
                 track.TriggerPrice = IPAddress.NetworkToHostOrder(objR.TriggerPrice);
 
-                track.header_obj.TransactionCode = IPAddress.NetworkToHostOrder((Int16)((int)OsCore.TransactionCode.ORDER_MOD_IN));
+                track.header_obj.TransactionCode = IPAddress.NetworkToHostOrder((Int16)OsCore.TransactionCode.ORDER_MOD_IN);
                 track.Modified_CancelledBy = Convert.ToByte('T');
                 track.st_ord_flg_obj = new ST_ORDER_FLAGS
                 {
@@ -1484,7 +1484,7 @@ namespace NNFServer
                 track.filler2 = holder.HolderOrder[orderNo].MsOeRequest.filler2;
                 track.nnffield = holder.HolderOrder[orderNo].MsOeRequest.nnffield;
                 track.mkt_replay = holder.HolderOrder[orderNo].MsOeRequest.mkt_replay;
-                track.header_obj.TransactionCode = IPAddress.NetworkToHostOrder((Int16)((int)OsCore.TransactionCode.ORDER_CANCEL_IN));
+                track.header_obj.TransactionCode = IPAddress.NetworkToHostOrder((Int16)OsCore.TransactionCode.ORDER_CANCEL_IN);
                 track.Modified_CancelledBy = Convert.ToByte('T');
 
                 Holder._OrderQueue.Enqueue(DataPacket.RawSerialize(GetStrPacketFormate(Marshal.SizeOf(track))).Concat(DataPacket.RawSerialize(track)).ToArray());
@@ -1496,7 +1496,7 @@ namespace NNFServer
             {
                 header_obj = new Message_Header
                 {
-                    TransactionCode = IPAddress.NetworkToHostOrder((Int16)(Int16)((int)OsCore.TransactionCode.KILL_SWITCH_IN)),
+                    TransactionCode = IPAddress.NetworkToHostOrder((Int16)OsCore.TransactionCode.KILL_SWITCH_IN),
                     LogTime = IPAddress.NetworkToHostOrder(0),
                     AlphaChar = Encoding.ASCII.GetBytes("".ToUpper().PadRight(2)),
                     TraderId = IPAddress.NetworkToHostOrder(Global.Instance.UserId),
@@ -1547,8 +1547,8 @@ namespace NNFServer
                 Buy_SellIndicator = IPAddress.NetworkToHostOrder((short)0),
                 Volume = IPAddress.NetworkToHostOrder(0),
                 TotalVolumeRemaining = IPAddress.NetworkToHostOrder(0),
-                Price = IPAddress.NetworkToHostOrder((int)0),
-                TriggerPrice = IPAddress.NetworkToHostOrder((int)0),
+                Price = IPAddress.NetworkToHostOrder(0),
+                TriggerPrice = IPAddress.NetworkToHostOrder(0),
                 Open_Close = Convert.ToByte('O'),
 
                 BranchId = IPAddress.NetworkToHostOrder(Global.Instance.BranchId),
@@ -1762,13 +1762,13 @@ namespace NNFServer
                     ExpiryDate = IPAddress.NetworkToHostOrder(1103898600),
                     StrikePrice = IPAddress.NetworkToHostOrder(1790000),
                     OptionType = Encoding.ASCII.GetBytes("CE".ToUpper().PadRight(2)),
-                    CALevel = IPAddress.NetworkToHostOrder(Convert.ToInt16(0)),
-                    ExplFlag = IPAddress.NetworkToHostOrder(Convert.ToInt16(1)),
-                    MarketType = IPAddress.NetworkToHostOrder(Convert.ToInt16(1)),
+                    CALevel = IPAddress.NetworkToHostOrder((short)0),
+                    ExplFlag = IPAddress.NetworkToHostOrder((short)1),
+                    MarketType = IPAddress.NetworkToHostOrder((short)1),
                     AccountNumber = Encoding.ASCII.GetBytes(Global.Instance.MemberId.ToUpper().PadRight(10)),
-                    Quantity = IPAddress.NetworkToHostOrder(Convert.ToInt16(5)),
-                    ProCLi = IPAddress.NetworkToHostOrder(Convert.ToInt16(2)),
-                    ExerciseType = IPAddress.NetworkToHostOrder(Convert.ToInt16(0)),
+                    Quantity = IPAddress.NetworkToHostOrder((short)5),
+                    ProCLi = IPAddress.NetworkToHostOrder((short)2),
+                    ExerciseType = IPAddress.NetworkToHostOrder((short)0),
                     EntryDateTime = IPAddress.NetworkToHostOrder((short)Logic.Instance.ConvertToTimestamp(new DateTime(2014, 11, 24, 0, 0, 0, 0))),
                     BranchId = IPAddress.NetworkToHostOrder(Global.Instance.BranchId),
                     TraderId = IPAddress.NetworkToHostOrder(Global.Instance.UserId),
@@ -1792,13 +1792,13 @@ namespace NNFServer
                     ExpiryDate = IPAddress.NetworkToHostOrder(1103898600),
                     StrikePrice = IPAddress.NetworkToHostOrder(1790000),
                     OptionType = Encoding.ASCII.GetBytes("CE".ToUpper().PadRight(2)),
-                    CALevel = IPAddress.NetworkToHostOrder(Convert.ToInt16(0)),
-                    ExplFlag = IPAddress.NetworkToHostOrder(Convert.ToInt16(1)),
-                    MarketType = IPAddress.NetworkToHostOrder(Convert.ToInt16(1)),
+                    CALevel = IPAddress.NetworkToHostOrder((short)0),
+                    ExplFlag = IPAddress.NetworkToHostOrder((short)1),
+                    MarketType = IPAddress.NetworkToHostOrder((short)1),
                     AccountNumber = Encoding.ASCII.GetBytes(Global.Instance.MemberId.ToUpper().PadRight(10)),
-                    Quantity = IPAddress.NetworkToHostOrder(Convert.ToInt16(5)),
-                    ProCLi = IPAddress.NetworkToHostOrder(Convert.ToInt16(2)),
-                    ExerciseType = IPAddress.NetworkToHostOrder(Convert.ToInt16(0)),
+                    Quantity = IPAddress.NetworkToHostOrder((short)5),
+                    ProCLi = IPAddress.NetworkToHostOrder((short)2),
+                    ExerciseType = IPAddress.NetworkToHostOrder((short)0),
                     EntryDateTime = IPAddress.NetworkToHostOrder((short)Logic.Instance.ConvertToTimestamp(new DateTime(2014, 11, 20, 0, 0, 0, 0))),
                     BranchId = IPAddress.NetworkToHostOrder(Global.Instance.BranchId),
                     TraderId = IPAddress.NetworkToHostOrder(Global.Instance.UserId),
@@ -1876,13 +1876,13 @@ namespace NNFServer
                 ExpiryDate = IPAddress.NetworkToHostOrder(1103898600),
                 StrikePrice = IPAddress.NetworkToHostOrder(1790000),
                 OptionType = Encoding.ASCII.GetBytes("CE".ToUpper().PadRight(2)),
-                CALevel = IPAddress.NetworkToHostOrder(Convert.ToInt16(0)),
-                ExplFlag = IPAddress.NetworkToHostOrder(Convert.ToInt16(1)),
-                MarketType = IPAddress.NetworkToHostOrder(Convert.ToInt16(1)),
+                CALevel = IPAddress.NetworkToHostOrder((short)0),
+                ExplFlag = IPAddress.NetworkToHostOrder((short)1),
+                MarketType = IPAddress.NetworkToHostOrder((short)1),
                 AccountNumber = Encoding.ASCII.GetBytes("".ToUpper().PadRight(10)),
-                Quantity = IPAddress.NetworkToHostOrder(Convert.ToInt16(5)),
-                ProCLi = IPAddress.NetworkToHostOrder(Convert.ToInt16(2)),
-                ExerciseType = IPAddress.NetworkToHostOrder(Convert.ToInt16(1)),
+                Quantity = IPAddress.NetworkToHostOrder((short)5),
+                ProCLi = IPAddress.NetworkToHostOrder((short)2),
+                ExerciseType = IPAddress.NetworkToHostOrder((short)1),
                 EntryDateTime = IPAddress.NetworkToHostOrder((short)Logic.Instance.ConvertToTimestamp(new DateTime(2014, 11, 22, 0, 0, 0, 0))),
                 BranchId = IPAddress.NetworkToHostOrder(Global.Instance.BranchId),
                 TraderId = IPAddress.NetworkToHostOrder(Global.Instance.UserId),
@@ -1902,9 +1902,7 @@ namespace NNFServer
         }
         public bool OE_rules()
         {
-            bool check = true;
-
-            return check;
+            return true;
         }
 
 
@@ -1987,8 +1985,8 @@ namespace NNFServer
                     break;
                 case (int)OsCore.TransactionCode.ORDER_CONFIRMATION_TR:
                     {
-                        long nnf = ((Int64)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 148)));
-                        if ((((nnf % 1000)) == 100))
+                        long nnf = (Int64)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 148));
+                        if (nnf % 1000 == 100)
                         {
                             Holder.holderOrderNNf[Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 56))] = nnf;
                             nnf = nnf - 100;
@@ -2007,8 +2005,8 @@ namespace NNFServer
                 case (int)OsCore.TransactionCode.ORDER_MOD_CONFIRMATION_TR:
                     {
 
-                        long nnf = ((Int64)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 148)));
-                        if ((((nnf % 1000)) == 100))
+                        long nnf = (Int64)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 148));
+                        if (nnf % 1000 == 100)
                         {
                             nnf = nnf - 100;
                             ClientHandler.Instance.PushServerPacket(MessageType.CONFIRMATION_OUT, nnf, buffer);
@@ -2025,8 +2023,8 @@ namespace NNFServer
                 case (int)OsCore.TransactionCode.ORDER_CXL_CONFIRMATION_TR:
                     {
 
-                        long nnf = ((Int64)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 148)));
-                        if ((((nnf % 1000)) == 100))
+                        long nnf = (Int64)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 148));
+                        if (nnf % 1000 == 100)
                         {
                             nnf = nnf - 100;
                             ClientHandler.Instance.PushServerPacket(MessageType.CONFIRMATION_OUT, nnf, buffer);
@@ -2049,8 +2047,8 @@ namespace NNFServer
                     break;
                 case (int)OsCore.TransactionCode.ORDER_ERROR_OUT:
                     {
-                        long nnf = ((Int64)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 224)));
-                        if ((((nnf % 1000)) == 100))
+                        long nnf = (Int64)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 224));
+                        if (nnf % 1000 == 100)
                         {
                             nnf = nnf - 100;
                             ClientHandler.Instance.PushServerPacket(MessageType.CONFIRMATION_OUT, nnf, buffer);
@@ -2081,8 +2079,8 @@ namespace NNFServer
                     break;
                 case (int)OsCore.TransactionCode.ORDER_MOD_REJ_OUT:
                     {
-                        long nnf = ((Int64)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 224)));
-                        if ((((nnf % 1000)) == 100))
+                        long nnf = (Int64)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 224));
+                        if (nnf % 1000 == 100)
                         {
                             nnf = nnf - 100;
                         }
@@ -2093,8 +2091,8 @@ namespace NNFServer
                     break;
                 case (int)OsCore.TransactionCode.ORDER_CANCEL_CONFIRM_OUT:
                     {
-                        long nnf = ((Int64)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 224)));
-                        if ((((nnf % 1000)) == 100))
+                        long nnf = (Int64)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 224));
+                        if (nnf % 1000 == 100)
                         {
                             nnf = nnf - 100;
                         }
@@ -2105,8 +2103,8 @@ namespace NNFServer
                     break;
                 case (int)OsCore.TransactionCode.BATCH_ORDER_CANCEL:
                     {
-                        long nnf = ((Int64)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 224)));
-                        if ((((nnf % 1000)) == 100))
+                        long nnf = (Int64)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 224));
+                        if (nnf % 1000 == 100)
                         {
                             nnf = nnf - 100;
                         }
@@ -2117,8 +2115,8 @@ namespace NNFServer
                     break;
                 case (int)OsCore.TransactionCode.ORDER_CXL_REJ_OUT:
                     {
-                        long nnf = ((Int64)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 224)));
-                        if ((((nnf % 1000)) == 100))
+                        long nnf = (Int64)Logic.Instance.DoubleEndianChange(BitConverter.ToDouble(buffer, 224));
+                        if (nnf % 1000 == 100)
                         {
                             nnf = nnf - 100;
                         }
