@@ -307,7 +307,7 @@ namespace NNFServer
 			Console.WriteLine("LogIn");
 			var buffer = e.Parameter;
 			var lIn = (C_SignIn)DataPacket.RawDeserialize(buffer, typeof(C_SignIn));
-            if (lIn.TransectionCode == 2320)
+            if (lIn.TransectionCode == (short)OsCore.TransactionCode.Sign_Off)
             {
                 Console.WriteLine("New Client LogOut Request as: " + lIn.ClintId + ", TransectionCode: " + lIn.TransectionCode);
                 LogOutClient(lIn.ClintId, LogInStatus.LogOut);
@@ -360,7 +360,7 @@ namespace NNFServer
 				}
                 else
                 {
-                    PushServerPacket(MessageType.logres , cID ,  DataPacket.RawSerialize(new C_SignIn { TransectionCode = 2320, ClintId = cID , Status = (short)LogInStatus.UsrNtExist }));
+                    PushServerPacket(MessageType.logres , cID ,  DataPacket.RawSerialize(new C_SignIn { TransectionCode = (short)OsCore.TransactionCode.Sign_Off, ClintId = cID , Status = (short)LogInStatus.UsrNtExist }));
                 }
 			}
 
@@ -382,7 +382,7 @@ namespace NNFServer
 				{
                     ((AutoIOC)oStg._objStg).Dispose();
 				}
-                PushServerPacket(MessageType.logres , value.key ,  DataPacket.RawSerialize(new C_SignIn { TransectionCode = 2300, ClintId = value.key , Status = (short)LgOutStatus }));
+                PushServerPacket(MessageType.logres , value.key ,  DataPacket.RawSerialize(new C_SignIn { TransectionCode = (short)OsCore.TransactionCode.Sign_On, ClintId = value.key , Status = (short)LgOutStatus }));
                 PushServerPacket(MessageType.LogOutClient, Global.Instance.AdminId, Encoding.ASCII.GetBytes("U" + value.key));
 
 				Console.WriteLine("Client LogOut SuccessFully as:{0} ", value.key);
@@ -412,74 +412,74 @@ namespace NNFServer
             Console.WriteLine("CheckCase transactionCode " + transactionCode);
             switch (transactionCode)
             {
-                case 2000:
+                case (int)OsCore.TransactionCode.BOARD_LOT_IN:
                     {
                         C_LotIN cOrder = (C_LotIN)DataPacket.RawDeserialize(buffer, typeof(C_LotIN));
                         TapInOut.Instance.BOARD_LOT_IN(cOrder);
                         break;
                     }
-                case 2040:
+                case (int)OsCore.TransactionCode.ORDER_MOD_IN:
                     {
                         C_LotIN cOrder = (C_LotIN)DataPacket.RawDeserialize(buffer, typeof(C_LotIN));
                         TapInOut.Instance.ORDER_MOD_IN(cOrder);
                         break;
                     }
-                case 2070:
+                case (int)OsCore.TransactionCode.ORDER_CANCEL_IN:
                     {
                         C_LotIN cOrder = (C_LotIN)DataPacket.RawDeserialize(buffer, typeof(C_LotIN));
                         TapInOut.Instance.ORDER_CANCEL_IN(cOrder);
                         break;
                     }
-                case 20000:
+                case (int)OsCore.TransactionCode.BOARD_LOT_IN_TR:
                     {
                         C_LotIN cOrder = (C_LotIN)DataPacket.RawDeserialize(buffer, typeof(C_LotIN));
                         TapInOut.Instance.BOARD_LOT_IN_TR(cOrder);
                         break;
                     }
-                case 20040:
+                case (int)OsCore.TransactionCode.ORDER_MOD_IN_TR:
                     {
                         C_LotIN cOrder = (C_LotIN)DataPacket.RawDeserialize(buffer, typeof(C_LotIN));
                         TapInOut.Instance.ORDER_MOD_IN_TR(cOrder);
                         break;
                     }
-                case 20070:
+                case (int)OsCore.TransactionCode.ORDER_CANCEL_IN_TR:
                     {
                         C_LotIN cOrder = (C_LotIN)DataPacket.RawDeserialize(buffer, typeof(C_LotIN));
                         TapInOut.Instance.ORDER_CANCEL_IN_TR(cOrder);
                         break;
                     }
 
-                case 2100:
+                case (int)OsCore.TransactionCode.SP_BOARD_LOT_IN:
                     {
                         C_Spread_lot_In cOrder = (C_Spread_lot_In)DataPacket.RawDeserialize(buffer, typeof(C_Spread_lot_In));
                         TapInOut.Instance.SP_BOARD_LOT_IN(cOrder);
                         break;
                     }
-                case 2118:
+                case (int)OsCore.TransactionCode.SP_ORDER_MOD_IN:
                     {
                         C_Spread_lot_In cOrder = (C_Spread_lot_In)DataPacket.RawDeserialize(buffer, typeof(C_Spread_lot_In));
                         TapInOut.Instance.SP_ORDER_MOD_IN(cOrder);
                         break;
                     }
-                case 2106:
+                case (int)OsCore.TransactionCode.SP_ORDER_CANCEL_IN:
                     {
                         C_Spread_lot_In cOrder = (C_Spread_lot_In)DataPacket.RawDeserialize(buffer, typeof(C_Spread_lot_In));
                         TapInOut.Instance.SP_ORDER_CANCEL_IN(cOrder);
                         break;
                     }
-                case 2102:
+                case (int)OsCore.TransactionCode.TWOLEG_BOARD_LOT_IN:
                     {
                         C_Spread_lot_In cOrder = (C_Spread_lot_In)DataPacket.RawDeserialize(buffer, typeof(C_Spread_lot_In));
                         TapInOut.Instance.TWOL_BOARD_LOT_IN(cOrder);
                         break;
                     }
-                case 2104:
+                case (int)OsCore.TransactionCode.THROWEG_BOARD_LOT_IN:
                     {
                         C_Spread_lot_In cOrder = (C_Spread_lot_In)DataPacket.RawDeserialize(buffer, typeof(C_Spread_lot_In));
                         TapInOut.Instance.THRL_BOARD_LOT_IN(cOrder);
                         break;
                     }
-                case 2062:
+                case (int)OsCore.TransactionCode.KILL_SWITCH_IN:
                     {
                         TapInOut.Instance.KILL_SWITCH_IN();
                         break;

@@ -138,7 +138,7 @@ namespace NNFServer
         {
             MS_OE_RESPONSE_TR order_confirmation_Tr = (MS_OE_RESPONSE_TR)DataPacket.RawDeserialize(buffer, typeof(MS_OE_RESPONSE_TR));
 
-            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(order_confirmation_Tr.OrderNumber), new Structure.Order(2));
+            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(order_confirmation_Tr.OrderNumber), new Structure.Order(Structure.OrderType.ORDER_CONFIRMATION_TR));
             holder.HolderOrder[Logic.Instance.DoubleEndianChange(order_confirmation_Tr.OrderNumber)].MsOeResponseTr = order_confirmation_Tr;
         }
 
@@ -156,7 +156,7 @@ namespace NNFServer
         public void ORDER_MOD_CONFIRMATION_TR(byte[] buffer)
         {
             MS_OE_RESPONSE_TR order_mod_con_Tr = (MS_OE_RESPONSE_TR)DataPacket.RawDeserialize(buffer, typeof(MS_OE_RESPONSE_TR));
-            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(order_mod_con_Tr.OrderNumber), new Structure.Order(2));
+            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(order_mod_con_Tr.OrderNumber), new Structure.Order(Structure.OrderType.ORDER_CONFIRMATION_TR));
             holder.HolderOrder[Logic.Instance.DoubleEndianChange(order_mod_con_Tr.OrderNumber)].MsOeResponseTr = order_mod_con_Tr;
         }
         public void ORDER_CXL_CONFIRMATION_TR(byte[] buffer)
@@ -184,7 +184,7 @@ namespace NNFServer
         public void PRICE_CONFIRMATION_TR(byte[] buffer)
         {
             MS_OE_RESPONSE_TR priceConfTr = (MS_OE_RESPONSE_TR)DataPacket.RawDeserialize(buffer, typeof(MS_OE_RESPONSE_TR));
-            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(priceConfTr.OrderNumber), new Structure.Order(2));
+            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(priceConfTr.OrderNumber), new Structure.Order(Structure.OrderType.ORDER_CONFIRMATION_TR));
             holder.HolderOrder[Logic.Instance.DoubleEndianChange(priceConfTr.OrderNumber)].MsOeResponseTr = priceConfTr;
         }
 
@@ -257,13 +257,13 @@ namespace NNFServer
         public void PRICE_CONFIRMATION(byte[] buffer)
         {
             MS_OE_REQUEST price_conf_Out = (MS_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_OE_REQUEST));
-            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(price_conf_Out.OrderNumber), new Structure.Order(1));
+            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(price_conf_Out.OrderNumber), new Structure.Order(Structure.OrderType.BOARD_LOT_IN));
             holder.HolderOrder[Logic.Instance.DoubleEndianChange(price_conf_Out.OrderNumber)].MsOeRequest = price_conf_Out;
         }
         public void ORDER_CONFIRMATION_OUT(byte[] buffer)
         {
             MS_OE_REQUEST order_con_Out = (MS_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_OE_REQUEST));
-            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(order_con_Out.OrderNumber), new Structure.Order(1));
+            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(order_con_Out.OrderNumber), new Structure.Order(Structure.OrderType.BOARD_LOT_IN));
             holder.HolderOrder[Logic.Instance.DoubleEndianChange(order_con_Out.OrderNumber)].MsOeRequest = order_con_Out;
         }
         public void FREEZE_TO_CONTROL(byte[] buffer)
@@ -278,7 +278,7 @@ namespace NNFServer
         public void ORDER_MOD_CONFIRM_OUT(byte[] buffer)
         {
             MS_OE_REQUEST order_mod_con_out = (MS_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_OE_REQUEST));
-            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(order_mod_con_out.OrderNumber), new Structure.Order(1));
+            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(order_mod_con_out.OrderNumber), new Structure.Order(Structure.OrderType.BOARD_LOT_IN));
             holder.HolderOrder[Logic.Instance.DoubleEndianChange(order_mod_con_out.OrderNumber)].MsOeRequest = order_mod_con_out;
         }
         public void ORDER_CANCEL_CONFIRM_OUT(byte[] buffer)
@@ -317,7 +317,7 @@ namespace NNFServer
         public void SP_ORDER_MOD_CON_OUT(byte[] buffer)
         {
             MS_SPD_OE_REQUEST sp_order_mod_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
-            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(sp_order_mod_out.OrderNumber1), new Structure.Order(3));
+            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(sp_order_mod_out.OrderNumber1), new Structure.Order(Structure.OrderType.SP_ORDER_CONFIRMATION));
             holder.HolderOrder[Logic.Instance.DoubleEndianChange(sp_order_mod_out.OrderNumber1)].MsSpdOeRequest = sp_order_mod_out;
             //** Manul Order
             long nnf = (Int64)Logic.Instance.DoubleEndianChange(sp_order_mod_out.NnfField);
@@ -334,7 +334,7 @@ namespace NNFServer
         public void SP_ORDER_CXL_CONFIRMATION(byte[] buffer)
         {
             MS_SPD_OE_REQUEST sp_cxl_con_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
-            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(sp_cxl_con_out.OrderNumber1), new Structure.Order(3));
+            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(sp_cxl_con_out.OrderNumber1), new Structure.Order(Structure.OrderType.SP_ORDER_CONFIRMATION));
             holder.HolderOrder[Logic.Instance.DoubleEndianChange(sp_cxl_con_out.OrderNumber1)].MsSpdOeRequest = sp_cxl_con_out;
             //** Manul Order
             long nnf = (Int64)Logic.Instance.DoubleEndianChange(sp_cxl_con_out.NnfField);
@@ -348,7 +348,7 @@ namespace NNFServer
         public void SP_ORDER_CONFIRMATION(byte[] buffer)
         {
             MS_SPD_OE_REQUEST sp_order_con_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
-            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(sp_order_con_out.OrderNumber1), new Structure.Order(3));
+            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(sp_order_con_out.OrderNumber1), new Structure.Order(Structure.OrderType.SP_ORDER_CONFIRMATION));
             holder.HolderOrder[Logic.Instance.DoubleEndianChange(sp_order_con_out.OrderNumber1)].MsSpdOeRequest = sp_order_con_out;
             //** Manul Order
             long nnf = (Int64)Logic.Instance.DoubleEndianChange(sp_order_con_out.NnfField);
@@ -363,7 +363,7 @@ namespace NNFServer
         {
             MS_SPD_OE_REQUEST twol_order_error_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
             Holder.holderOrderNNf[Logic.Instance.DoubleEndianChange(twol_order_error_out.OrderNumber1)] = (Int64)Logic.Instance.DoubleEndianChange(twol_order_error_out.NnfField);
-            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(twol_order_error_out.OrderNumber1), new Structure.Order(3));
+            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(twol_order_error_out.OrderNumber1), new Structure.Order(Structure.OrderType.SP_ORDER_CONFIRMATION));
             holder.HolderOrder[Logic.Instance.DoubleEndianChange(twol_order_error_out.OrderNumber1)].MsSpdOeRequest = twol_order_error_out;
             //** Manul Order
             long nnf = (Int64)Logic.Instance.DoubleEndianChange(twol_order_error_out.NnfField);
@@ -382,7 +382,7 @@ namespace NNFServer
         {
             MS_SPD_OE_REQUEST thrl_order_error_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
             Holder.holderOrderNNf[Logic.Instance.DoubleEndianChange(thrl_order_error_out.OrderNumber1)] = (Int64)Logic.Instance.DoubleEndianChange(thrl_order_error_out.NnfField);
-            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(thrl_order_error_out.OrderNumber1), new Structure.Order(3));
+            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(thrl_order_error_out.OrderNumber1), new Structure.Order(Structure.OrderType.SP_ORDER_CONFIRMATION));
             holder.HolderOrder[Logic.Instance.DoubleEndianChange(thrl_order_error_out.OrderNumber1)].MsSpdOeRequest = thrl_order_error_out;
             //** Manul Order
             long nnf = (Int64)Logic.Instance.DoubleEndianChange(thrl_order_error_out.NnfField);
@@ -883,7 +883,7 @@ namespace NNFServer
             Console.WriteLine("BOARD_LOT_IN_TR");
             MS_OE_REQUEST_TR request = new MS_OE_REQUEST_TR
             {
-                TransactionCode = IPAddress.NetworkToHostOrder((short)20000),
+                TransactionCode = IPAddress.NetworkToHostOrder((short)OsCore.TransactionCode.BOARD_LOT_IN_TR),
                 ReasonCode = IPAddress.NetworkToHostOrder((short)0),
                 BookType = IPAddress.NetworkToHostOrder((short)1),
                 GoodTillDate = IPAddress.NetworkToHostOrder(0),
