@@ -31,15 +31,9 @@ namespace NNFServer
         /// </summary>
         public static void sumup(byte[] value, int size)
         {
-            var vector = value.Take(size).ToArray();
+            byte[] data = value.Take(size).ToArray();
 
-            byte[] data = new byte[size];
-
-            data = value.Take(size).ToArray();
-
-            var message = new StrPacketFormate();
-
-            message = (StrPacketFormate)DataPacket.RawDeserialize(data, typeof(StrPacketFormate));
+            var message = (StrPacketFormate)DataPacket.RawDeserialize(data, typeof(StrPacketFormate));
 
             Console.WriteLine("\n\n\nRecv  by C# pf.Length " + IPAddress.HostToNetworkOrder(message.Length) + " value: " + value.Length);
 
@@ -54,8 +48,7 @@ namespace NNFServer
 
                 // The order request starts 26 bytes into the packet, so a 136-byte packet gives
                 // 110 bytes to deserialize.
-                var _hello = DataPacket.RawDeserialize(data.Skip(26).Take(size - 26).ToArray(), typeof(MS_OE_REQUEST_TR));
-                var x = (MS_OE_REQUEST_TR)_hello;
+                var orderRequest = (MS_OE_REQUEST_TR)DataPacket.RawDeserialize(data.Skip(26).Take(size - 26).ToArray(), typeof(MS_OE_REQUEST_TR));
             }
 
             // Every packet, whatever its size, ends up on the shared order queue as the truncated

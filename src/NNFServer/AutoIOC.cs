@@ -38,28 +38,24 @@ namespace NNFServer
 		/// </summary>
 		private void sumup(byte[] value, int size)
         {
-			 byte[] processData = (value.Take(size)).ToArray();
-			var processData1 = new byte[size];
-			processData1 = (value.Take(size)).ToArray();
-			if (processData1.Length == 164)
+			var processData = value.Take(size).ToArray();
+			if (processData.Length == 164)
 			{
 			}
 			else if (size == 136)
 			{
 				// For 136-byte messages byte 107 is set to 'O' before queuing; sizes 136 and 430
 				// are read as structures after a 26-byte prefix.
-				processData1[107] = Convert.ToByte('O');
-				var strdm2do_jjhh = new MS_OE_REQUEST_TR();
-				strdm2do_jjhh = (MS_OE_REQUEST_TR)DataPacket.RawDeserialize(processData1.Skip(26).Take(size - 26).ToArray(), typeof(MS_OE_REQUEST_TR));
+				processData[107] = Convert.ToByte('O');
+				var orderRequest = (MS_OE_REQUEST_TR)DataPacket.RawDeserialize(processData.Skip(26).Take(size - 26).ToArray(), typeof(MS_OE_REQUEST_TR));
 			}
 
 			else if(size ==430)
 			{
-				var strdm2doNifty16 = new MS_SPD_OE_REQUEST();
-				strdm2doNifty16 = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(processData1.Skip(26).Take(size - 26).ToArray(), typeof(MS_SPD_OE_REQUEST));
+				var spreadRequest = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(processData.Skip(26).Take(size - 26).ToArray(), typeof(MS_SPD_OE_REQUEST));
 			}
 
-			Holder._OrderQueue.Enqueue(processData1);
+			Holder._OrderQueue.Enqueue(processData);
         } 
 
 

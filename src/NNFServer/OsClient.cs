@@ -346,9 +346,8 @@ namespace NNFServer
                             if ((n = Connectionsocket.Receive(bytes, got, bytes.Length - got, SocketFlags.Partial)) == 0)
                                 throw new Exception("0 Bytes received");
                         }
-                        StrPacketFormatePacketCrack PolPack = new StrPacketFormatePacketCrack();
-                        PolPack = (StrPacketFormatePacketCrack)(DataPacket.RawDeserialize(bytes, typeof(StrPacketFormatePacketCrack)));
-                        Int32 packetLength = IPAddress.HostToNetworkOrder(PolPack.Length);
+                        var packetHeader = (StrPacketFormatePacketCrack)DataPacket.RawDeserialize(bytes, typeof(StrPacketFormatePacketCrack));
+                        Int32 packetLength = IPAddress.HostToNetworkOrder(packetHeader.Length);
                         if (packetLength < bytes.Length)
                         {
                             throw new Exception("Invalid packet length " + packetLength);
@@ -361,9 +360,9 @@ namespace NNFServer
                             if ((n = Connectionsocket.Receive(bytes, got, bytes.Length - got, SocketFlags.Partial)) == 0)
                                 throw new Exception("0 Bytes received");
                         }
-                        if (verifySeqNo(IPAddress.HostToNetworkOrder(PolPack.SequenceNumber)))
+                        if (verifySeqNo(IPAddress.HostToNetworkOrder(packetHeader.SequenceNumber)))
                         {
-                            Global.Instance.LastSeqNo = IPAddress.HostToNetworkOrder(PolPack.SequenceNumber);
+                            Global.Instance.LastSeqNo = IPAddress.HostToNetworkOrder(packetHeader.SequenceNumber);
                             bytes = bytes.Skip(2).ToArray();
 
                             Int16 transactionCode = IPAddress.HostToNetworkOrder(BitConverter.ToInt16(bytes, 0));
@@ -375,7 +374,6 @@ namespace NNFServer
                             {
                                 ChkCaseEvent(transactionCode, bytes);
                                 Holder._LogQueueBuff.Enqueue(bytes);
-                                Message_Header messHeader = (Message_Header)(DataPacket.RawDeserialize(bytes, typeof(Message_Header)));
                             }
 
                         }
