@@ -22,14 +22,14 @@ namespace NNFServer
             // The native library is registered under the manual id minus 100, e.g. 1100 becomes
             // 1000; Dispose must use the same derived id.
             ClientIdAuto = ClientIdManual - 100;
-            Global.PassRefOfMethod(sumup, ClientIdAuto);
+            Global.PassRefOfMethod(QueueOrder, ClientIdAuto);
         }
 
         /// <summary>
         /// Called from native code with a buffer marshalled as 1024 bytes; only the first size
         /// bytes are meaningful, so everything is cut to size before use.
         /// </summary>
-        public static void sumup(byte[] value, int size)
+        public static void QueueOrder(byte[] value, int size)
         {
             byte[] data = value.Take(size).ToArray();
 

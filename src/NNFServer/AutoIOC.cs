@@ -22,7 +22,7 @@ namespace NNFServer
 				// The automated strategy's client id is the manual id minus 100, and Dispose
 				// releases it under that id.
 				ClientIdAuto = ClientIdManual - 100;
-				Global.PassRefOfMethod(sumup, ClientIdAuto);
+				Global.PassRefOfMethod(QueueOrder, ClientIdAuto);
 			}
 			catch (Exception ex)
 			{
@@ -36,7 +36,7 @@ namespace NNFServer
 		/// Receives a raw order message of the given length, copies it and queues it on
 		/// Holder._OrderQueue whatever its size.
 		/// </summary>
-		private void sumup(byte[] value, int size)
+		private void QueueOrder(byte[] value, int size)
         {
 			var processData = value.Take(size).ToArray();
 			if (processData.Length == 164)

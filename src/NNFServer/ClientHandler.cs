@@ -82,7 +82,7 @@ namespace NNFServer
 			PushServerPacket(MessageType.CONFIRMATION_OUT, nnf, data);
 		}
 
-		public void PushServerPacket2(MessageType conversationenum, long CID, byte[] data)
+		public void PushServerPacketWithEtx(MessageType conversationenum, long CID, byte[] data)
 		{
 			lock (this)
 			{

@@ -111,12 +111,12 @@ namespace NNFServer
         {
             lock (this)
             {
-                ST_ORDER_FLAGS OrderTypeReason = new ST_ORDER_FLAGS();
+                ST_ORDER_FLAGS flags = new ST_ORDER_FLAGS();
                 switch (_type)
                 {
                     case OrderType.DAY:
                         {
-                            OrderTypeReason = new ST_ORDER_FLAGS()
+                            flags = new ST_ORDER_FLAGS()
                             {
                                 STOrderFlagIn = 8,
                                 STOrderFlagOut = 0
@@ -126,7 +126,7 @@ namespace NNFServer
 
                     case OrderType.DAYMOD:
                         {
-                            OrderTypeReason = new ST_ORDER_FLAGS()
+                            flags = new ST_ORDER_FLAGS()
                             {
                                 STOrderFlagIn = 8,
                                 STOrderFlagOut = 16
@@ -136,7 +136,7 @@ namespace NNFServer
 
                     case OrderType.DAYSL:
                         {
-                            OrderTypeReason = new ST_ORDER_FLAGS()
+                            flags = new ST_ORDER_FLAGS()
                             {
                                 STOrderFlagIn = 40,
                                 STOrderFlagOut = 0
@@ -146,7 +146,7 @@ namespace NNFServer
 
                     case OrderType.DAYSLMOD:
                         {
-                            OrderTypeReason = new ST_ORDER_FLAGS()
+                            flags = new ST_ORDER_FLAGS()
                             {
                                 STOrderFlagIn = 40,
                                 STOrderFlagOut = 16
@@ -156,7 +156,7 @@ namespace NNFServer
 
                     case OrderType.IOC:
                         {
-                            OrderTypeReason = new ST_ORDER_FLAGS()
+                            flags = new ST_ORDER_FLAGS()
                             {
                                 STOrderFlagIn = 2,
                                 STOrderFlagOut = 0
@@ -165,7 +165,7 @@ namespace NNFServer
                         break;
                 }
 
-                return OrderTypeReason;
+                return flags;
             }
         }
     }

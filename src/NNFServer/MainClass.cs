@@ -21,13 +21,13 @@ namespace NNFServer
         public static void Main(string[] args)
         {
 			Console.CancelKeyPress += new ConsoleCancelEventHandler (myHandler);
-            ThreadStart ao = delegate
+            ThreadStart loadContract = delegate
             {
                 Console.WriteLine("Contract file loaded successfully");
             };
-            Thread ThreadAO = new Thread(ao);
-            ThreadAO.Start();
-            ThreadAO.Join();
+            Thread contractThread = new Thread(loadContract);
+            contractThread.Start();
+            contractThread.Join();
 
             Console.WriteLine("LogInAsyc");
             new TapHandler().LogInAsyc();

@@ -131,8 +131,8 @@ namespace NNFServer
 
                         if (Holder.HolderDownload.ContainsKey((Int16)TransactionCodes.QueryConnectTradingSystemOut))
                         {
-                            var qui = (MS_SYSTEM_INFO_DATA)Holder.HolderDownload[(Int16)TransactionCodes.QueryConnectTradingSystemOut];
-                            if (!Convert.ToBoolean(IPAddress.HostToNetworkOrder(qui.header_obj.ErrorCode)))
+                            var sysInfo = (MS_SYSTEM_INFO_DATA)Holder.HolderDownload[(Int16)TransactionCodes.QueryConnectTradingSystemOut];
+                            if (!Convert.ToBoolean(IPAddress.HostToNetworkOrder(sysInfo.header_obj.ErrorCode)))
                             {
                                 return true;
                             }
@@ -456,8 +456,8 @@ namespace NNFServer
                         Thread.Sleep(2000);
                         if (Holder.HolderDownload.ContainsKey((Int16)TransactionCodes.QueryConnectTradingSystemOut))
                         {
-                            var qui = (MS_SYSTEM_INFO_DATA)Holder.HolderDownload[(Int16)TransactionCodes.QueryConnectTradingSystemOut];
-                            if (!Convert.ToBoolean(IPAddress.HostToNetworkOrder(qui.header_obj.ErrorCode)))
+                            var sysInfo = (MS_SYSTEM_INFO_DATA)Holder.HolderDownload[(Int16)TransactionCodes.QueryConnectTradingSystemOut];
+                            if (!Convert.ToBoolean(IPAddress.HostToNetworkOrder(sysInfo.header_obj.ErrorCode)))
                             {
                                 return true;
                             }

@@ -18,9 +18,9 @@ namespace NNFServer
                 PubStrategy.Bind(Global.Instance.InProcAddress);
                 Console.WriteLine("StrategyHandler InProcAddress: " + Global.Instance.InProcAddress);
             }
-            catch (Exception _obj)
+            catch (Exception ex)
             {
-                Console.WriteLine("Exception Raise in StrategyHandler: " + _obj.StackTrace);
+                Console.WriteLine("Exception Raise in StrategyHandler: " + ex.StackTrace);
                 throw;
             }
         }

@@ -134,9 +134,9 @@ namespace NNFServer
                         // Sign-in runs on its own thread, which also reads the portfolio,
                         // local-database and download answers from the console. The menu thread
                         // waits for it, so it reads none of the answers.
-                        Thread start = new Thread(AttemptToSignIn);
-                        start.Start();
-                        start.Join();
+                        Thread signIn = new Thread(AttemptToSignIn);
+                        signIn.Start();
+                        signIn.Join();
                         break;
                     case OsUtil.OsCmd.OS_DATA:
                         Console.WriteLine("How many streams do you want to read ?");

@@ -80,7 +80,7 @@ namespace NNFServer
         }
         public void BCAST_INDEX_MSTR_CHG(byte[] buffer)
         {
-            MS_DOWNLOAD_INDEX ULTP_MS_DOWNLOAD_INDEX = (MS_DOWNLOAD_INDEX)DataPacket.RawDeserialize(buffer, typeof(MS_DOWNLOAD_INDEX));
+            MS_DOWNLOAD_INDEX index_mstr_chg = (MS_DOWNLOAD_INDEX)DataPacket.RawDeserialize(buffer, typeof(MS_DOWNLOAD_INDEX));
 
         }
         public void BCAST_INDEX_MAP_TABLE(byte[] buffer)
@@ -210,7 +210,7 @@ namespace NNFServer
                     if (nnf % 1000 == 100)
                     {
                         nnf = nnf - 100;
-                        ClientHandler.Instance.PushServerPacket2(MessageType.CONFIRMATION_OUT, nnf, buffer);
+                        ClientHandler.Instance.PushServerPacketWithEtx(MessageType.CONFIRMATION_OUT, nnf, buffer);
                     }
                     else
                     {
@@ -231,7 +231,7 @@ namespace NNFServer
                     if (nnf % 1000 == 100)
                     {
                         nnf = nnf - 100;
-                        ClientHandler.Instance.PushServerPacket2(MessageType.CONFIRMATION_OUT, nnf, buffer);
+                        ClientHandler.Instance.PushServerPacketWithEtx(MessageType.CONFIRMATION_OUT, nnf, buffer);
                     }
                     else
                     {
@@ -361,12 +361,12 @@ namespace NNFServer
 
         public void TWOL_ORDER_CONFIRMATION(byte[] buffer)
         {
-            MS_SPD_OE_REQUEST twol_order_error_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
-            Holder.holderOrderNNf[Logic.Instance.DoubleEndianChange(twol_order_error_out.OrderNumber1)] = (Int64)Logic.Instance.DoubleEndianChange(twol_order_error_out.NnfField);
-            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(twol_order_error_out.OrderNumber1), new Structure.Order(Structure.OrderType.SP_ORDER_CONFIRMATION));
-            holder.HolderOrder[Logic.Instance.DoubleEndianChange(twol_order_error_out.OrderNumber1)].MsSpdOeRequest = twol_order_error_out;
+            MS_SPD_OE_REQUEST twol_order_con_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
+            Holder.holderOrderNNf[Logic.Instance.DoubleEndianChange(twol_order_con_out.OrderNumber1)] = (Int64)Logic.Instance.DoubleEndianChange(twol_order_con_out.NnfField);
+            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(twol_order_con_out.OrderNumber1), new Structure.Order(Structure.OrderType.SP_ORDER_CONFIRMATION));
+            holder.HolderOrder[Logic.Instance.DoubleEndianChange(twol_order_con_out.OrderNumber1)].MsSpdOeRequest = twol_order_con_out;
             //** Manul Order
-            long nnf = (Int64)Logic.Instance.DoubleEndianChange(twol_order_error_out.NnfField);
+            long nnf = (Int64)Logic.Instance.DoubleEndianChange(twol_order_con_out.NnfField);
             if (nnf % 1000 == 100)
             {
                 nnf = nnf - 100;
@@ -380,12 +380,12 @@ namespace NNFServer
         }
         public void THRL_ORDER_CONFIRMATION(byte[] buffer)
         {
-            MS_SPD_OE_REQUEST thrl_order_error_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
-            Holder.holderOrderNNf[Logic.Instance.DoubleEndianChange(thrl_order_error_out.OrderNumber1)] = (Int64)Logic.Instance.DoubleEndianChange(thrl_order_error_out.NnfField);
-            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(thrl_order_error_out.OrderNumber1), new Structure.Order(Structure.OrderType.SP_ORDER_CONFIRMATION));
-            holder.HolderOrder[Logic.Instance.DoubleEndianChange(thrl_order_error_out.OrderNumber1)].MsSpdOeRequest = thrl_order_error_out;
+            MS_SPD_OE_REQUEST thrl_order_con_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
+            Holder.holderOrderNNf[Logic.Instance.DoubleEndianChange(thrl_order_con_out.OrderNumber1)] = (Int64)Logic.Instance.DoubleEndianChange(thrl_order_con_out.NnfField);
+            holder.HolderOrder.TryAdd(Logic.Instance.DoubleEndianChange(thrl_order_con_out.OrderNumber1), new Structure.Order(Structure.OrderType.SP_ORDER_CONFIRMATION));
+            holder.HolderOrder[Logic.Instance.DoubleEndianChange(thrl_order_con_out.OrderNumber1)].MsSpdOeRequest = thrl_order_con_out;
             //** Manul Order
-            long nnf = (Int64)Logic.Instance.DoubleEndianChange(thrl_order_error_out.NnfField);
+            long nnf = (Int64)Logic.Instance.DoubleEndianChange(thrl_order_con_out.NnfField);
             if (nnf % 1000 == 100)
             {
                 nnf = nnf - 100;
@@ -402,9 +402,9 @@ namespace NNFServer
 
         public void TWOL_ORDER_ERROR(byte[] buffer)
         {
-            MS_SPD_OE_REQUEST sp_order_con_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
+            MS_SPD_OE_REQUEST twol_order_error_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
             //** Manul Order
-            long nnf = (Int64)Logic.Instance.DoubleEndianChange(sp_order_con_out.NnfField);
+            long nnf = (Int64)Logic.Instance.DoubleEndianChange(twol_order_error_out.NnfField);
             if (nnf % 1000 == 100)
             {
                 nnf = nnf - 100;
@@ -419,9 +419,9 @@ namespace NNFServer
         }
         public void THRL_ORDER_ERROR(byte[] buffer)
         {
-            MS_SPD_OE_REQUEST sp_order_con_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
+            MS_SPD_OE_REQUEST thrl_order_error_out = (MS_SPD_OE_REQUEST)DataPacket.RawDeserialize(buffer, typeof(MS_SPD_OE_REQUEST));
             //** Manul Order
-            long nnf = (Int64)Logic.Instance.DoubleEndianChange(sp_order_con_out.NnfField);
+            long nnf = (Int64)Logic.Instance.DoubleEndianChange(thrl_order_error_out.NnfField);
             if (nnf % 1000 == 100)
             {
                 nnf = nnf - 100;
@@ -579,8 +579,8 @@ namespace NNFServer
         }
         public void RPRT_MARKET_STATS_OUT_RPT(byte[] buffer)
         {
-            MS_RP_HDR ex_pl_cxl_con_out = (MS_RP_HDR)DataPacket.RawDeserialize(buffer, typeof(MS_RP_HDR));
-            Holder.HolderDownload.AddOrUpdate(IPAddress.HostToNetworkOrder(ex_pl_cxl_con_out.header_obj.TransactionCode), ex_pl_cxl_con_out, (k, v) => ex_pl_cxl_con_out);
+            MS_RP_HDR mkt_stats_rpt = (MS_RP_HDR)DataPacket.RawDeserialize(buffer, typeof(MS_RP_HDR));
+            Holder.HolderDownload.AddOrUpdate(IPAddress.HostToNetworkOrder(mkt_stats_rpt.header_obj.TransactionCode), mkt_stats_rpt, (k, v) => mkt_stats_rpt);
         }
 
 
@@ -715,9 +715,9 @@ namespace NNFServer
 
         public void SIGN_OFF_REQUEST_IN()
         {
-            Message_Header sigoffoVO = GetHeader((int)OsCore.TransactionCode.Sign_Off, "", 40);
-            StrPacketFormate StructdataPa = GetStrPacketFormate(Marshal.SizeOf(sigoffoVO));
-            var mybuf = DataPacket.RawSerialize(StructdataPa).Concat(DataPacket.RawSerialize(sigoffoVO)).ToArray();
+            Message_Header signOffHeader = GetHeader((int)OsCore.TransactionCode.Sign_Off, "", 40);
+            StrPacketFormate StructdataPa = GetStrPacketFormate(Marshal.SizeOf(signOffHeader));
+            var mybuf = DataPacket.RawSerialize(StructdataPa).Concat(DataPacket.RawSerialize(signOffHeader)).ToArray();
             Holder._OrderQueue.Enqueue(mybuf);
         }
 

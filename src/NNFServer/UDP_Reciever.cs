@@ -31,9 +31,9 @@ namespace NNFServer
                 subscriber.Connect(DataAddress);
                 Console.WriteLine("NANOMQ UDP_Reciever Start DataAddress: " + DataAddress);
             }
-            catch (Exception _obj)
+            catch (Exception ex)
             {
-                Console.WriteLine("Exception Raise in UDP_Reciever: " + _obj.StackTrace);
+                Console.WriteLine("Exception Raise in UDP_Reciever: " + ex.StackTrace);
             }
         }
 
@@ -46,28 +46,28 @@ namespace NNFServer
             Watch.Start();
             Watch.Stop();
 
-            var abc = new FinalPrice();
+            var price = new FinalPrice();
             {
-                abc.Token = 44932;
-                abc.MAXBID = 1873050;
-                abc.MINASK = (int)18760.0 * 100;
-                abc.LTP = 18725;
+                price.Token = 44932;
+                price.MAXBID = 1873050;
+                price.MINASK = (int)18760.0 * 100;
+                price.LTP = 18725;
             };
             Watch.Restart();
 
-            OnDataArrived.Raise(OnDataArrived, OnDataArrived.CreateReadOnlyArgs(abc));
+            OnDataArrived.Raise(OnDataArrived, OnDataArrived.CreateReadOnlyArgs(price));
             Watch.Stop();
 
-            abc = new FinalPrice();
+            price = new FinalPrice();
             {
-                abc.Token = 44293;
-                abc.MAXBID = 1860210;
-                abc.MINASK = 1860340;
-                abc.LTP = 18603;
+                price.Token = 44293;
+                price.MAXBID = 1860210;
+                price.MINASK = 1860340;
+                price.LTP = 18603;
             };
             Watch.Restart();
 
-            OnDataArrived.Raise(OnDataArrived, OnDataArrived.CreateReadOnlyArgs(abc));
+            OnDataArrived.Raise(OnDataArrived, OnDataArrived.CreateReadOnlyArgs(price));
 
             Watch.Stop();
         }
@@ -154,13 +154,13 @@ namespace NNFServer
                         {
                             // The first four bytes are the subscription prefix; the FinalPrice
                             // body follows.
-                            var _obj = (FinalPrice)DataPacket.RawDeserialize(_udpPacket.Skip(4).Take(_udpPacket.Length - 4).ToArray(), typeof(FinalPrice));
+                            var price = (FinalPrice)DataPacket.RawDeserialize(_udpPacket.Skip(4).Take(_udpPacket.Length - 4).ToArray(), typeof(FinalPrice));
 
-                            Console.WriteLine("Data Recieved Token step 1 {0} ", _obj.Token);
+                            Console.WriteLine("Data Recieved Token step 1 {0} ", price.Token);
 
                             // Token 111 marks a data-server fault: the heartbeat is sent with
                             // dataStatus false and the packet is not treated as a price.
-                            if (_obj.Token == 111)
+                            if (price.Token == 111)
                             {
                                 Console.WriteLine(" SomeThing Wrong in DATA Server Last Recovery Count: " + ++_recoveryCount + " Time: " + DateTime.Now);
                                 Console.Title = "Last Recovery Count: " + _recoveryCount + " Time: " + DateTime.Now.ToString();
@@ -173,11 +173,11 @@ namespace NNFServer
                                 continue;
                             }
                             bool subscribed;
-                            lock (_iSubscribe) subscribed = _iSubscribe.Contains(_obj.Token);
+                            lock (_iSubscribe) subscribed = _iSubscribe.Contains(price.Token);
                             if (subscribed)
                             {
                                 // Handlers run here, one price at a time, in order of arrival.
-                                OnDataArrived.Raise(OnDataArrived, this.OnDataArrived.CreateReadOnlyArgs(_obj));
+                                OnDataArrived.Raise(OnDataArrived, this.OnDataArrived.CreateReadOnlyArgs(price));
                             }
                             // Any normal price packet marks the data feed healthy again for the
                             // next heartbeat.
