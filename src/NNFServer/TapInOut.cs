@@ -11,8 +11,6 @@ using Structure;
 
 namespace NNFServer
 {
-    using Structure;
-
     public sealed class TapInOut
     {
         private static readonly TapInOut instance = new TapInOut();
